@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class AVGetJarManagerAmazon : AVGetJarManager 
+{
+    public override void MakePurchase(int index)
+    {
+    }
+}

@@ -1,0 +1,7 @@
+public class RevolverGunController : GunController
+{
+	protected override void InitWeaponType()
+	{
+		weaponType = WeaponType.RevolverGun;
+	}
+}

@@ -1,0 +1,7 @@
+public class ShotgunController : GunController
+{
+	protected override void InitWeaponType()
+	{
+		weaponType = WeaponType.Shotgun;
+	}
+}

@@ -1,0 +1,7 @@
+public class SniperRifleGunController : GunController
+{
+	protected override void InitWeaponType()
+	{
+		weaponType = WeaponType.SniperRifleGun;
+	}
+}

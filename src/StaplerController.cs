@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class StaplerController : GunController {
+	/// <summary>
+	/// Only sets the type; firing behaviour comes from GunController.
+	/// </summary>
+	protected override void InitWeaponType () {
+		weaponType = WeaponType.Stapler;
+	}
+}

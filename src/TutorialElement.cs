@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Forwards a release on a tutorial element to the next step.
+/// </summary>
+public class TutorialElement : MonoBehaviour {
+
+	public TutorialController controller;
+
+	void OnMouseUp()
+	{
+		if (TouchAbsorber.TouchWasAbsorbed)
+			return;
+
+		this.controller.GoToNextTutorialStep();
+	}
+}
