@@ -21,7 +21,11 @@ public class AVDialogBox : MonoBehaviour
 
     public static void CreateYesNoBox(string title, string msg, YesNoDialogFunction func)
     {
-
+        AVDialogBox box = new GameObject("AVDialogBox").AddComponent<AVDialogBox>();
+        box.m_YesNoFunction = func;
+        AVMsgBox.Show(title, msg, AVMsgBoxType.YES_NO, delegate(AVMsgBoxResponse response) {
+            box.YesNoCallback(response == AVMsgBoxResponse.YES ? "true" : "false");
+        });
     }
 
     public void YesNoCallback(string msg)

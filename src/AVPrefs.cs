@@ -16,6 +16,9 @@ public class AVPrefs
     private static bool saveScheduled = false;
     private static DateTime lastSaveTime = new DateTime(); //Setting a default value, just to keep the compiler from warning us that it's not initialized, even though it'll just be overwritten the first time we save.
     private static TimeSpan timeBetweenSaves = TimeSpan.FromSeconds(5);
+    private static SaveRunner saveRunner; // The script SaveAfterDelay runs on.
+
+    private class SaveRunner : MonoBehaviour { }
 
     static AVPrefs()
     {
@@ -61,11 +64,16 @@ public class AVPrefs
         }
         else
         {
-            // Inside the 5-second window only the flag is set, and repeated calls return early.
-            if (saveScheduled)
+            // Inside the 5-second window the flag is set and SaveAfterDelay saves once the window
+            // has passed; repeated calls return early while it waits (a destroyed runner took
+            // its wait with it, so then it starts again).
+            if (saveScheduled && saveRunner != null)
                 return;
 
             saveScheduled = true;
+            if (saveRunner == null)
+                saveRunner = new GameObject("AVPrefs").AddComponent<SaveRunner>();
+            saveRunner.StartCoroutine(SaveAfterDelay());
         }
     }
 

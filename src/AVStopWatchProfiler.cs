@@ -16,6 +16,6 @@ public class AVStopWatchProfiler
     {
         m_StopWatch.Stop();
         // TimeSpan ticks are 100 ns, so 10,000 ticks make 1 ms: 25,000 ticks logs 2.5.
-        Debug.Log("Profiler Stopping [" + m_Name + "]: " + ((float) m_StopWatch.Elapsed.Ticks / 10000.0f).ToString() + " ms");
+        UnityEngine.Debug.Log("Profiler Stopping [" + m_Name + "]: " + ((float) m_StopWatch.Elapsed.Ticks / 10000.0f).ToString() + " ms");
     }
 }

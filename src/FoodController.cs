@@ -10,8 +10,8 @@ public class FoodController : TargetedProjectileController
 	[SerializeField]
 	protected override void InitWeaponType()
 	{
-		// Value 0 is Sandwich, Coconut maps to Coconut, anything else to HotDog.
-		weaponType = ((int)foodType != 0) ? ((foodType != FoodType.Coconut) ? WeaponType.HotDog : WeaponType.Coconut) : WeaponType.Sandwich;
+		// Value 0 is Burger, Coconut maps to Coconut, anything else to Pineapple.
+		weaponType = ((int)foodType != 0) ? ((foodType != FoodType.Coconut) ? WeaponType.Pineapple : WeaponType.Coconut) : WeaponType.Burger;
 	}
 	
 	protected override void Awake()

@@ -54,6 +54,9 @@ public class SlowMotionController : Singleton<SlowMotionController> {
 
 	public void ToggleSlowMotion(bool slowMotionOn) {
 		isSlowMotionOn = slowMotionOn;
+		Time.timeScale = slowMotionOn ? slowTimeScale : originalTimeScale;
+		Time.fixedDeltaTime = slowMotionOn ? slowFixedDelta : originalFixedDelta;
+		Time.maximumDeltaTime = slowMotionOn ? slowMaxDelta : originalMaximumDelta;
 		if (slowMotionOn) {
 			StartCoroutine(DropWeapons());
 		}

@@ -129,7 +129,7 @@ namespace TorriRo
 		public void Initialize()
 		{
 			FB.Init(OnInitializationComplete, OnHideUnity);
-			m_HasUserSignedInPreviously	= Prefs.GetBool(prefkey_FirstSignIn, false);
+			m_HasUserSignedInPreviously	= AVPrefs.GetBool(prefkey_FirstSignIn, false);
 		}
 		
 		void OnInitializationComplete()

@@ -1,0 +1,8 @@
+/// <summary>
+/// The currency a weapon is bought with.
+/// </summary>
+public enum CostType
+{
+	Coins,
+	Gems
+}
