@@ -71,7 +71,7 @@ public class TweenPosition : MonoBehaviour
 		float delta = ignoreTimeScale ? now - lastRealTime : Time.deltaTime;
 		lastRealTime = now;
 		factor += duration > 0f ? direction * delta / duration : direction;
-		bool finished = factor >= 1f || factor <= 0f;
+		bool finished = direction > 0f ? factor >= 1f : factor <= 0f;
 		factor = Mathf.Max(0f, Mathf.Min(1f, factor));
 		transform.localPosition = from * (1f - factor) + to * factor;
 		if (finished)
