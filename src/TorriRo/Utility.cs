@@ -2,7 +2,7 @@ namespace TorriRo
 {
 	public static class Utility
 	{
-		private const string CipherKey = "TorriRo:Prefs#7";
+		private const string CipherKey = "Settings:Key#7";
 
 		/// <summary>
 		/// Each printable ASCII character (space to '~') is mirrored within that range around a key
