@@ -316,7 +316,7 @@ public class BaddieController : MonoBehaviour
 	private void PlayHitSound(float previousHealth)
 	{
 				// Play sound every 25% we lose, so we're on 3/4 now
-				if (health < 75 && previousHealth > 75)
+				if (health < 75 && previousHealth >= 75)
 				{
 						audio.Stop();
 						// Moving the voice cooldown into the past lets the milestone line
@@ -325,14 +325,14 @@ public class BaddieController : MonoBehaviour
 					
 						PlayRandomSoundFromSet(health3_4Sounds);
 				}
-				else if (health < 50 && previousHealth > 50)
+				else if (health < 50 && previousHealth >= 50)
 				{
 						audio.Stop();
 						nextPossibleVoiceSound = DateTime.Now.AddSeconds(-1);
 					
 						PlayRandomSoundFromSet(health1_2Sounds);
 				}
-				else if (health < 25 && previousHealth > 25)
+				else if (health < 25 && previousHealth >= 25)
 				{
 						audio.Stop();
 						nextPossibleVoiceSound = DateTime.Now.AddSeconds(-1);
