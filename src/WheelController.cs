@@ -144,7 +144,6 @@ public class WheelController : MonoBehaviour {
 						// steps.
 						var index = 17 - (int)((transform.localEulerAngles.z - 10) / 20);
 						var prize = prizes[index];
-						prize.Award();
 						if (prize.type == SpinPrize.PrizeType.Weapon) {
 							var weaponKey = prize.weaponPrize.GetComponent<WeaponController>().GetKeyForWeaponType();
 							
@@ -174,6 +173,7 @@ public class WheelController : MonoBehaviour {
 							prizeLabel.text = prize.amount.ToString() + " Gems";
 						}
 						
+						prize.Award();
 						winPanel.SetActive(true);
 						AudioSource.PlayClipAtPoint(prizeSound, Vector3.zero);
 					}
