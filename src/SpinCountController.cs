@@ -19,7 +19,7 @@ public class SpinCountController : Singleton<SpinCountController> {
 		// The total includes the free spin, but only _spins is capped and saved.
 		get { return _spins + freeSpins; }
 		// Values above 2,000,000,000 are stored as exactly that.
-		set { if (value > 2000000000) { value = 2000000000; }  _spins = value; UpdateSpins();}
+		set { if (value > 2000000000) { value = 2000000000; }  _spins = value - freeSpins; UpdateSpins();}
 	}
 	
 	private int freeSpins = 0;

@@ -466,7 +466,7 @@ namespace TorriRo
 					if(userID == FB.UserId)
 					{
 						GetCurrentUser().Score = score;
-						GetCurrentUser().UserName = m_FriendList[i].UserName; 
+						GetCurrentUser().UserName = name;
 					}
 					// A repeated ID never adds a second entry; it only raises the stored score if
 					// the new one is higher.

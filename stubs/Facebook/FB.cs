@@ -1,6 +1,7 @@
-// Stand-in for the Facebook SDK: signs in the player the host names, answers graph queries from the texts the host supplies, and answers dialogs as sent.
+// Stand-in for the Facebook SDK: signs in the player the host names, answers graph queries from the texts the host supplies, answers the request dialog as sent and the feed dialog once it is closed, on the next frame.
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using UnityEngine;
 
 namespace Facebook
 {
@@ -73,7 +74,21 @@ public static class FB
 
 	public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "", string linkDescription = "", string picture = "", string mediaSource = "", string actionName = "", string actionLink = "", string reference = "", Dictionary<string, string[]> properties = null, Facebook.FacebookDelegate callback = null)
 	{
-		Answer(callback, JsonConvert.SerializeObject(new { id = UserId + "_1" }), null);
+		FeedDialog dialog = new GameObject("FeedDialog").AddComponent<FeedDialog>();
+		dialog.callback = callback;
+		dialog.text = JsonConvert.SerializeObject(new { id = UserId + "_1" });
+	}
+
+	private class FeedDialog : MonoBehaviour
+	{
+		public Facebook.FacebookDelegate callback;
+		public string text;
+
+		void Update()
+		{
+			Answer(callback, text, null);
+			Destroy(gameObject);
+		}
 	}
 
 	private static void Answer(Facebook.FacebookDelegate callback, string text, string error)
