@@ -70,6 +70,7 @@ public class SodaAndMentosController : WeaponController {
 		{
 			baddie.showBlood = false;
 			baddie.Hit(other.gameObject, amt*dif2, weaponDamage, null, this);
+			baddie.showBlood = true;
 		}
 	}
 

@@ -22,9 +22,9 @@ namespace UnityEngine
 			Time.Advance(deltaTime);
 			List<MonoBehaviour> scripts = SceneObjects().SelectMany(go => go.components.OfType<MonoBehaviour>()).Where(b => b.onEnabled).ToList();
 			foreach (MonoBehaviour b in scripts)
-				if (b.onEnabled && !b.started) { b.started = true; Call(b, "Start"); }
+				if (b.onEnabled && !b.started) { b.started = true; CallLogged(b, "Start"); }
 			foreach (MonoBehaviour b in scripts)
-				if (b.onEnabled && b.started) Call(b, "Update");
+				if (b.onEnabled && b.started) CallLogged(b, "Update");
 			foreach (GameObject go in SceneObjects())
 			{
 				Rigidbody2D body = go.GetComponent<Rigidbody2D>();
@@ -37,11 +37,17 @@ namespace UnityEngine
 			{
 				again = false;
 				foreach (Coroutine c in coroutines.ToList())
-					if (!c.done && !resumed.Contains(c) && c.Ready) { resumed.Add(c); c.MoveNext(); again = true; }
+					if (!c.done && !resumed.Contains(c) && c.Ready)
+					{
+						resumed.Add(c);
+						again = true;
+						try { c.MoveNext(); }
+						catch (Exception e) { c.done = true; Debug.LogError(e.ToString()); }
+					}
 			}
 			coroutines.RemoveAll(c => c.done);
 			foreach (MonoBehaviour b in scripts)
-				if (b.onEnabled && b.started) Call(b, "LateUpdate");
+				if (b.onEnabled && b.started) CallLogged(b, "LateUpdate");
 			// Destroys asked for by OnDestroy are carried out in the same frame.
 			for (int i = pendingDestroys.FindIndex(p => p.Value <= Time.time); i >= 0; i = pendingDestroys.FindIndex(p => p.Value <= Time.time))
 			{
@@ -120,6 +126,13 @@ namespace UnityEngine
 		}
 
 		// Calls a message on a script by reflection, private and inherited methods included.
+		// As in Unity, an error in one script's message is logged and the frame goes on.
+		static void CallLogged(MonoBehaviour b, string name)
+		{
+			try { Call(b, name); }
+			catch (Exception e) { Debug.LogError(e.ToString()); }
+		}
+
 		internal static void Call(MonoBehaviour b, string name, object value = null)
 		{
 			MethodInfo m;

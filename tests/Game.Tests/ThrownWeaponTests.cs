@@ -1,0 +1,171 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ThrownWeaponTests : GameTest
+{
+	static T Thrown<T>(string name, float speed) where T : TargetedProjectileController
+	{
+		T t = TestWeapons.Prefab<T>(name, 5f);
+		t.speed = speed;
+		return t;
+	}
+
+	static float Health(MainScene s) { return s.generator.baddie.health; }
+
+	[Fact]
+	public void ThrownSnowballFliesAtHimAndSplashes()
+	{
+		MainScene s = Play();
+		SnowballController b = Thrown<SnowballController>("Snowball", 4f);
+		b.splashParticles = TestWeapons.Particles("Splash");
+		b = TestWeapons.Spawn<SnowballController>(s, b, 4f, 0f);
+		EngineHost.RunFor(0.5f);
+		Assert.InRange(b.transform.position.x, 1.9f, 2.1f);
+		TestWeapons.Knock(b, s.generator.baddie.body);
+		EngineHost.RunFrame();
+		Assert.Equal(95f, Health(s));
+		Assert.True(b == null);
+		ParticleSystem splash = Object.FindObjectsOfType<ParticleSystem>().Single(p => p.name == "Splash(Clone)");
+		Assert.Equal(-4f, splash.rigidbody2D.velocity.x, 3);
+	}
+
+	[Fact]
+	public void BoomerangWrapsAcrossTheScreenAndSinksToHisHeight()
+	{
+		MainScene s = Play();
+		BoomerangController b = TestWeapons.Prefab<BoomerangController>("Boomerang", 5f);
+		b.speed = 10f;
+		b = TestWeapons.Spawn<BoomerangController>(s, b, 4f, 2f);
+		Assert.Equal(new Vector2(-10f, 0f), b.rigidbody2D.velocity);
+		EngineHost.RunFor(0.9f);
+		Assert.True(b.transform.position.x < -4f);
+		EngineHost.RunFor(0.1f);
+		Assert.InRange(b.transform.position.x, 3.5f, 5f);
+		Assert.True(b.rigidbody2D.velocity.x < 0f && b.transform.position.y < 1f);
+		TestWeapons.Knock(b, s.generator.baddie.head);
+		EngineHost.RunFrame();
+		Assert.Equal(95f, Health(s));
+		Assert.True(b == null);
+	}
+
+	[Fact]
+	public void FoodShowsItsOwnFrameAndCountsAsItsOwnWeapon()
+	{
+		MainScene s = Play();
+		FoodType[] types = { FoodType.Burger, FoodType.Coconut, FoodType.Pineapple };
+		WeaponType[] weapons = { WeaponType.Burger, WeaponType.Coconut, WeaponType.Pineapple };
+		for (int i = 0; i < 3; i++)
+		{
+			FoodController f = Thrown<FoodController>("Food", 3f);
+			f.foodType = types[i];
+			f.splashParticles = new[] { TestWeapons.Particles("Crumbs"), TestWeapons.Particles("Juice") };
+			TestWeapons.Set(f, "animator", TestWeapons.Animator(f.gameObject, TestWeapons.Clip("Food", 1f, tk2dSpriteAnimationClip.WrapMode.Single,
+				Enumerable.Range(0, 3).Select(n => new tk2dSpriteAnimationFrame { spriteId = 10 + n }).ToArray())));
+			f = TestWeapons.Spawn<FoodController>(s, f, 3f, 3f * i);
+			Assert.Equal(weapons[i], f.weaponType);
+			Assert.Equal(10 + i, f.sprite.spriteId);
+			if (i < 2) continue;
+			TestWeapons.Knock(f, s.generator.baddie.head);
+			EngineHost.RunFrame();
+			Assert.True(f == null);
+		}
+		Assert.Equal(95f, Health(s));
+		Assert.True(TestWeapons.Count("Crumbs") == 1 && TestWeapons.Count("Juice") == 1);
+	}
+
+	[Fact]
+	public void SaiSticksInHimOnceThenFadesAway()
+	{
+		MainScene s = Play();
+		SaiController sai = TestWeapons.Spawn<SaiController>(s, Thrown<SaiController>("Sai", 6f), 3f, 0f);
+		GameObject body = s.generator.baddie.body;
+		Assert.Equal(180f, sai.transform.localEulerAngles.z, 2);
+		TestWeapons.Knock(sai, body);
+		TestWeapons.Knock(sai, body);
+		Assert.Equal(95f, Health(s));
+		Assert.False(sai.collider2D.enabled);
+		Vector3 offset = sai.transform.position - body.transform.position;
+		body.transform.position += new Vector3(0f, 2f, 0f);
+		EngineHost.RunFor(1f);
+		Assert.Equal(offset.y, sai.transform.position.y - body.transform.position.y, 3);
+		Assert.InRange(sai.sprite.color.a, 0.3f, 0.7f);
+		TestWeapons.Tap(s, sai.transform.position.x, sai.transform.position.y);
+		Assert.False(sai.isDragging);
+		EngineHost.RunFor(1.2f);
+		Assert.True(sai == null);
+	}
+
+	[Fact]
+	public void DinosaurLandsAndStompsHimOnlyOnce()
+	{
+		MainScene s = Play();
+		DinosaurController d = TestWeapons.Prefab<DinosaurController>("Dinosaur", 30f);
+		DinosaurAnimationController legs = TestWeapons.Child(d, "Legs").AddComponent<DinosaurAnimationController>();
+		legs.dinosaur = d.gameObject;
+		TestWeapons.Set(legs, "particles", TestWeapons.Particles("Dust"));
+		d = TestWeapons.Spawn<DinosaurController>(s, d, 2f, 4f);
+		Assert.Equal(0.5f, d.transform.position.y);
+		legs = d.GetComponentInChildren<DinosaurAnimationController>();
+		legs.gameObject.SendMessage("OnStompHitGround");
+		ParticleSystem dust = Object.FindObjectsOfType<ParticleSystem>().Single(p => p.name == "Dust(Clone)");
+		Assert.Equal(new Vector3(2f, -2.5f, -2.5f), dust.transform.position);
+		TestWeapons.Knock(legs, s.generator.baddie.body);
+		TestWeapons.Knock(legs, s.generator.baddie.head);
+		Assert.Equal(70f, Health(s));
+		legs.gameObject.SendMessage("OnAnimFinish");
+		EngineHost.RunFrame();
+		Assert.True(d == null);
+	}
+
+	[Fact]
+	public void WeaponTypesHaveCategoriesNamesAndSaveKeys()
+	{
+		Assert.Equal(WeaponCategory.Fun, WeaponController.GetCategoryForType(WeaponType.Pineapple));
+		Assert.Equal(WeaponCategory.Explosive, WeaponController.GetCategoryForType(WeaponType.HomingChicken));
+		Assert.Equal(WeaponCategory.Melee, WeaponController.GetCategoryForType(WeaponType.Sai));
+		Assert.Equal(WeaponCategory.Gun, WeaponController.GetCategoryForType(WeaponType.FlintlockRifle));
+		Assert.Equal(WeaponCategory.Random, WeaponController.GetCategoryForType(WeaponType.Lawnmower));
+		Assert.Equal(WeaponCategory.Unknown, WeaponController.GetCategoryForType(WeaponType.None));
+		Assert.Equal("Clockwork Bomb", WeaponController.GetStringForType(WeaponType.WalkingBomb));
+		Assert.Equal("Soda and Mints", WeaponController.GetStringForType(WeaponType.SodaAndMentos));
+		Assert.Equal("Desert Eagle", WeaponController.GetStringForType(WeaponType.MagnumGun));
+		Assert.Equal("Sai", WeaponController.GetStringForType(WeaponType.Sai));
+		Assert.Equal("None", WeaponController.GetStringForType(WeaponType.None));
+		FoodController coconut = Thrown<FoodController>("Coconut", 1f);
+		coconut.foodType = FoodType.Coconut;
+		Assert.Equal("Weapon37", coconut.GetKeyForWeaponType());
+		Assert.Equal("Weapon54", Thrown<SaiController>("Sai", 1f).GetKeyForWeaponType());
+	}
+
+	[Fact]
+	public void DroppedWeaponsExpireAfterReleaseAndFadeOut()
+	{
+		MainScene s = Play();
+		FootballController ball = TestWeapons.Prefab<FootballController>("Football");
+		ball.expiryTime = 1f;
+		ball = TestWeapons.Spawn<FootballController>(s, ball, 2f, 0f);
+		TestWeapons.Tap(s, 2f, 0f);
+		EngineHost.RunFor(3f);
+		Assert.Equal(1f, ball.sprite.color.a);
+		s.generator.gameObject.SendMessage("OnMouseUp");
+		EngineHost.RunFor(1.5f);
+		Assert.InRange(ball.sprite.color.a, 0.6f, 0.9f);
+		TestWeapons.Tap(s, 2f, 0f);
+		Assert.False(ball.isDragging);
+		Assert.Single(s.generator.weapons);
+		EngineHost.RunFor(1.8f);
+		Assert.True(ball == null);
+		MicrophoneController mic = TestWeapons.Prefab<MicrophoneController>("Microphone");
+		mic.autoDestructs = false;
+		mic = TestWeapons.Spawn<MicrophoneController>(s, mic, -2f, 0f);
+		FootballController plain = TestWeapons.Prefab<FootballController>("Ball");
+		plain.expiryTime = 1f;
+		plain.shouldFadeOut = false;
+		plain = TestWeapons.Spawn<FootballController>(s, plain, 4f, 0f);
+		EngineHost.RunFor(1.1f);
+		Assert.True(plain == null);
+		EngineHost.RunFor(15f);
+		Assert.False(mic == null);
+	}
+}
