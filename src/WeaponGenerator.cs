@@ -277,9 +277,10 @@ public class WeaponGenerator : MonoBehaviour {
 				break;
 			case WeaponType.Nunchucks:
 				NunchucksController nunchuckController = (NunchucksController) controller;
-				// The other end gets the baddie too, because controller.baddie reaches only this
-				// end.
+				// The other end gets the baddie and the generator too, because controller.baddie
+				// and controller.generator reach only this end.
 				nunchuckController.otherEnd.baddie = baddie;
+				nunchuckController.otherEnd.generator = this;
 				break;
 			case WeaponType.Coconut:
 			case WeaponType.Pineapple:

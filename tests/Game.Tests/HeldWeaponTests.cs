@@ -109,6 +109,20 @@ public class HeldWeaponTests : GameTest
 		ContactDelegator relay = flail.ball.AddComponent<ContactDelegator>();
 		relay.collisionDelegate2D = flail;
 		relay.ForwardOnCollisionEnter2D = true;
+		BattleaxeController axe = Weapon<BattleaxeController>();
+		TestWeapons.Set(axe, "animator", axe.gameObject.AddComponent<Animator>());
+		axe.collidersToMakeTriggerWhileDragging = new[] { axe.collider2D };
+		NunchucksController chucks = Weapon<NunchucksController>();
+		GameObject end = Child(chucks.gameObject, "End");
+		end.AddComponent<Rigidbody2D>();
+		end.AddComponent<Collider2D>();
+		end.AddComponent<AudioSource>();
+		chucks.audio.clip = Clip("Clack");
+		chucks.otherEnd = end.AddComponent<NunchucksController>();
+		chucks.otherEnd.otherEnd = chucks;
+		chucks.hitSource = chucks.otherEnd.hitSource = chucks.audio;
+		chucks.otherEnd.weaponDamage = 5f;
+		Action<GameObject, GameObject> swing = (part, w) => { Thread.Sleep(110); Bump(part, w); Bump(w, part); };
 		var cases = new (WeaponController, Action<WeaponController>)[]
 		{
 			(s.hammerPrefab.GetComponent<HammerController>(), w => Touch(w, b.head)),
@@ -117,7 +131,11 @@ public class HeldWeaponTests : GameTest
 			(Prod(), w => Touch(w, b.body)),
 			(Weapon<LawnmowerController>(), w => Bump(w.gameObject, b.leftLeg)),
 			(flail, w => Bump(((FlailController)w).ball, b.head)),
-			(Weapon<BaseballBatController>(), w => Bump(b.rightArm, w.gameObject)),
+			(Weapon<BaseballBatController>(), w => swing(b.rightArm, w.gameObject)),
+			(axe, w => { Touch(w, b.head); Assert.True(w.collider2D.isTrigger); }),
+			(chucks, w => { Assert.Same(b, ((NunchucksController)w).otherEnd.baddie); Assert.Same(w.generator, ((NunchucksController)w).otherEnd.generator); swing(b.head, ((NunchucksController)w).otherEnd.gameObject); Assert.True(w.audio.isPlaying); }),
+			(Weapon<GolfClubController>(), w => swing(b.rightArm, w.gameObject)),
+			(Weapon<TrolleyController>(), w => { w.transform.position = new Vector3(-3f, 3f, -2f); EngineHost.RunFrame(); Assert.Equal(-1f, w.transform.localScale.x); swing(b.leftLeg, w.gameObject); }),
 		};
 		float x = 2f;
 		foreach (var (prefab, hit) in cases)

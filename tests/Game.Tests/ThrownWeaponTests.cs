@@ -28,6 +28,29 @@ public class ThrownWeaponTests : GameTest
 		Assert.True(b == null);
 		ParticleSystem splash = Object.FindObjectsOfType<ParticleSystem>().Single(p => p.name == "Splash(Clone)");
 		Assert.Equal(-4f, splash.rigidbody2D.velocity.x, 3);
+		CrockeryController c = Thrown<CrockeryController>("Crockery", 4f);
+		TestWeapons.Set(c, "animator", TestWeapons.Animator(c.gameObject, TestWeapons.Clip("Plates", 1f, tk2dSpriteAnimationClip.WrapMode.Single, new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame())));
+		TestWeapons.Set(c, "particlesForCrockery1", new[] { TestWeapons.Particles("Shards") });
+		TestWeapons.Set(c, "particlesForCrockery2", new[] { TestWeapons.Particles("Shards") });
+		c = TestWeapons.Spawn<CrockeryController>(s, c, -4f, 1.5f);
+		Assert.True(c.rigidbody2D.velocity.x > 3f);
+		TestWeapons.Knock(c, s.generator.baddie.body);
+		EngineHost.RunFrame();
+		Assert.True(c == null);
+		Assert.Equal(1, TestWeapons.Count("Shards"));
+		MicrophoneController mic = TestWeapons.Prefab<MicrophoneController>("Microphone", 5f);
+		mic.gameObject.AddComponent<AudioSource>().clip = TestWeapons.Clip("Feedback");
+		FootballController ball = TestWeapons.Spawn<FootballController>(s, TestWeapons.Prefab<FootballController>("Football", 5f), 1f, 2f);
+		mic = TestWeapons.Spawn<MicrophoneController>(s, mic, -1f, 2f);
+		foreach (WeaponController w in new WeaponController[] { ball, mic })
+		{
+			System.Threading.Thread.Sleep(110);
+			HeldWeaponTests.Bump(s.generator.baddie.head, w.gameObject);
+			TestWeapons.Knock(w, s.generator.baddie.head);
+		}
+		Assert.Equal(80f, Health(s));
+		Assert.Single(Object.FindObjectsOfType<AudioSource>(), a => a.name == "One shot audio");
+		Assert.True(mic.audio.isPlaying);
 	}
 
 	[Fact]

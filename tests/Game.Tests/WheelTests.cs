@@ -252,6 +252,16 @@ public class WheelTests : GameTest
 		s.hud.DidClickToggleMenu();
 		EngineHost.RunFor(0.5f);
 		Assert.True(AVAdMobManager.BannerShown);
+		Transform ad = new GameObject("Advert").AddComponent<AdvertChanger>().transform;
+		EngineHost.RunFor(14.5f);
+		Assert.Equal(Vector3.one, ad.localScale);
+		float[] sizes = { 4.8f, 0.32f, -2.24f, 3.2f, 0.5f, -2.15f, 7.28f, 0.9f, -1.95f, 4.8f, 0.32f, -2.24f };
+		for (int i = 0; i < 12; i += 3)
+		{
+			EngineHost.RunFor(i == 0 ? 1f : 15f);
+			Assert.Equal(new Vector3(sizes[i], sizes[i + 1], 1f), ad.localScale);
+			Assert.Equal(new Vector3(0f, sizes[i + 2], -2f), ad.localPosition);
+		}
 	}
 
 	[Fact]
