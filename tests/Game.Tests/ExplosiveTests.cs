@@ -1,87 +1,14 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
-
-// Weapon prefabs built as the scene holds them, and the tap and contacts the engine delivers.
-static class TestWeapons
-{
-	public static T Prefab<T>(string name, float damage = 10f) where T : WeaponController
-	{
-		GameObject w = EngineHost.CreatePrefab(name);
-		w.tag = "Weapon";
-		w.AddComponent<Rigidbody2D>();
-		w.AddComponent<Collider2D>();
-		T c = w.AddComponent<T>();
-		c.sprite = w.AddComponent<tk2dSprite>();
-		c.soundOnHit = Clip(name + "Hit");
-		c.weaponDamage = damage;
-		return c;
-	}
-
-	public static T Spawn<T>(MainScene s, Component prefab, float x, float y)
-	{
-		s.generator.currentWeapon = prefab.gameObject;
-		Tap(s, x, y);
-		return s.generator.weapons.Last().GetComponent<T>();
-	}
-
-	public static void Tap(MainScene s, float x, float y)
-	{
-		EngineHost.SetInput(new Vector3(x, y, 0f));
-		s.generator.gameObject.SendMessage("OnMouseDown");
-	}
-
-	public static GameObject Child(Component parent, string name, float x = 0f, float y = 0f)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		return go;
-	}
-
-	public static ParticleSystem Particles(string name)
-	{
-		GameObject p = EngineHost.CreatePrefab(name);
-		p.AddComponent<Rigidbody2D>();
-		p.AddComponent<AutoDestruct>().timeToDeath = 5f;
-		return p.AddComponent<ParticleSystem>();
-	}
-
-	public static int Count(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name + "(Clone)"); }
-
-	public static AudioClip Clip(string name) { return AudioClip.Create(name, 4410, 1, 44100, false, false); }
-
-	public static void Set(object o, string field, object value)
-	{
-		o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
-	}
-
-	public static tk2dSpriteAnimator Animator(GameObject go, params tk2dSpriteAnimationClip[] clips)
-	{
-		tk2dSpriteAnimator a = go.AddComponent<tk2dSpriteAnimator>();
-		a.Library = EngineHost.CreatePrefab("Clips").AddComponent<tk2dSpriteAnimation>();
-		a.Library.clips = clips;
-		return a;
-	}
-
-	public static tk2dSpriteAnimationClip Clip(string name, float fps, tk2dSpriteAnimationClip.WrapMode wrap, params tk2dSpriteAnimationFrame[] frames)
-	{
-		return new tk2dSpriteAnimationClip { name = name, fps = fps, wrapMode = wrap, frames = frames };
-	}
-
-	public static void Knock(Component c, GameObject other, float speed = 0f)
-	{
-		c.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = other, relativeVelocity = new Vector2(0f, speed) });
-	}
-}
+using static TestWeapons;
 
 public class ExplosiveTests : GameTest
 {
 	static T Bomb<T>(float fuse = 4f) where T : ExplosiveWeaponController
 	{
-		T b = TestWeapons.Prefab<T>(typeof(T).Name, 20f);
-		b.bombExplosion = TestWeapons.Particles("Blast");
+		T b = Prefab<T>(20f);
+		b.bombExplosion = Particles("Blast");
 		b.fuseTime = fuse;
 		return b;
 	}
@@ -93,21 +20,19 @@ public class ExplosiveTests : GameTest
 		return b;
 	}
 
-	static float Health(MainScene s) { return s.generator.baddie.health; }
-
 	[Fact]
 	public void TappedIedBlowsUpOnAHardKnockAndFlingsHim()
 	{
 		MainScene s = Play();
-		IEDController ied = TestWeapons.Spawn<IEDController>(s, Ied(), 1f, 0f);
+		IEDController ied = Spawn(s, Ied(), 1f);
 		EngineHost.RunFrame();
-		TestWeapons.Knock(ied, null, 10f);
+		Knock(ied, null, 10f);
 		Assert.Equal(100f, Health(s));
-		TestWeapons.Knock(ied, null, 12f);
+		Knock(ied, null, 12f);
 		Assert.Equal(80f, Health(s));
 		Assert.True(s.generator.baddie.body.rigidbody2D.velocity.x < 0f);
 		Assert.False(ied.renderer.enabled);
-		Assert.Equal(1, TestWeapons.Count("Blast"));
+		Assert.Equal(1, Count("Blast"));
 		EngineHost.RunFor(0.2f);
 		Assert.True(ied == null);
 	}
@@ -116,8 +41,8 @@ public class ExplosiveTests : GameTest
 	public void FuseWaitsWhileHeldThenRunsFromRelease()
 	{
 		MainScene s = Play();
-		IEDController ied = TestWeapons.Spawn<IEDController>(s, Ied(), 2f, 0f);
-		TestWeapons.Tap(s, 2f, 0f);
+		IEDController ied = Spawn(s, Ied(), 2f);
+		Tap(s, 2f, 0f);
 		Assert.True(ied.isDragging);
 		EngineHost.RunFor(6f);
 		Assert.False(ied.exploded);
@@ -138,9 +63,9 @@ public class ExplosiveTests : GameTest
 		float[] at = { 1f, -2.5f, 3.5f };
 		for (int i = 0; i < 3; i++)
 		{
-			IEDController ied = TestWeapons.Spawn<IEDController>(s, Ied(), at[i], 0f);
+			IEDController ied = Spawn(s, Ied(), at[i]);
 			float before = body.velocity.x;
-			TestWeapons.Knock(ied, null, 20f);
+			Knock(ied, null, 20f);
 			push[i] = body.velocity.x - before;
 			EngineHost.RunFor(0.2f);
 		}
@@ -153,9 +78,9 @@ public class ExplosiveTests : GameTest
 	public void BlastSetsOffBombsWithinReachInAChain()
 	{
 		MainScene s = Play();
-		IEDController[] b = new[] { 5f, 6.5f, 8.5f, -6f }.Select(x => TestWeapons.Spawn<IEDController>(s, Ied(), x, 0f)).ToArray();
+		IEDController[] b = new[] { 5f, 6.5f, 8.5f, -6f }.Select(x => Spawn(s, Ied(), x)).ToArray();
 		EngineHost.RunFrame();
-		TestWeapons.Knock(b[0], null, 20f);
+		Knock(b[0], null, 20f);
 		Assert.False(b[1].exploded);
 		EngineHost.RunFor(0.12f);
 		Assert.True(b[1].exploded);
@@ -164,7 +89,7 @@ public class ExplosiveTests : GameTest
 		Assert.True(b[2].exploded);
 		Assert.False(b[3].exploded);
 		Assert.Equal(100f, Health(s));
-		Assert.Equal(3, TestWeapons.Count("Blast"));
+		Assert.Equal(3, Count("Blast"));
 	}
 
 	[Fact]
@@ -172,12 +97,11 @@ public class ExplosiveTests : GameTest
 	{
 		MainScene s = Play();
 		PipeBombController p = Bomb<PipeBombController>(10f);
-		p.fuseSound = TestWeapons.Clip("Fuse");
-		GameObject clock = TestWeapons.Child(p, "Clock");
+		p.fuseSound = Clip("Fuse");
+		GameObject clock = Child(p, "Clock");
 		clock.AddComponent<tk2dSprite>();
-		p.clockAnimator = TestWeapons.Animator(clock, TestWeapons.Clip("ClockTick", 1f, tk2dSpriteAnimationClip.WrapMode.Once,
-			new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame()));
-		p = TestWeapons.Spawn<PipeBombController>(s, p, 1.5f, 0f);
+		p.clockAnimator = Animator(clock, Clip("ClockTick", 1f, tk2dSpriteAnimationClip.WrapMode.Once, Frames(3)));
+		p = Spawn(s, p, 1.5f);
 		EngineHost.RunFor(2.5f);
 		Assert.False(p.exploded);
 		Assert.True(p.audio.isPlaying && p.audio.clip.name == "Fuse");
@@ -191,12 +115,12 @@ public class ExplosiveTests : GameTest
 	{
 		MainScene s = Play();
 		CartoonBombController c = Bomb<CartoonBombController>(10f);
-		c.spark = TestWeapons.Child(c, "Spark");
-		c.steps = Enumerable.Range(0, 3).Select(i => TestWeapons.Child(c, "Step", i * 0.5f, 1f).transform).ToArray();
-		c.anim = TestWeapons.Animator(c.gameObject, TestWeapons.Clip("Fuse", 2f, tk2dSpriteAnimationClip.WrapMode.Once,
+		c.spark = Child(c, "Spark");
+		c.steps = Enumerable.Range(0, 3).Select(i => Child(c, "Step", i * 0.5f, 1f).transform).ToArray();
+		c.anim = Animator(c.gameObject, Clip("Fuse", 2f, tk2dSpriteAnimationClip.WrapMode.Once,
 			Enumerable.Range(0, 4).Select(i => new tk2dSpriteAnimationFrame { triggerEvent = true, eventInt = i }).ToArray()));
 		c.anim.playAutomatically = true;
-		c = TestWeapons.Spawn<CartoonBombController>(s, c, 1.5f, 0f);
+		c = Spawn(s, c, 1.5f);
 		EngineHost.RunFor(0.6f);
 		Assert.Equal(c.steps[1].localPosition, c.spark.transform.localPosition);
 		EngineHost.RunFor(0.5f);
@@ -213,19 +137,19 @@ public class ExplosiveTests : GameTest
 		MainScene s = Play();
 		WalkingBombController w = Bomb<WalkingBombController>(10f);
 		w.rigidbody2D.mass = 10f;
-		w.spark = TestWeapons.Child(w, "Spark");
+		w.spark = Child(w, "Spark");
 		w.spark.SetActive(false);
-		w = TestWeapons.Spawn<WalkingBombController>(s, w, 2f, 0f);
+		w = Spawn(s, w, 2f);
 		EngineHost.RunFor(0.5f);
 		Assert.Equal(2f, w.transform.position.x);
 		Assert.False(w.spark.activeSelf);
 		GameObject floor = new GameObject("Floor") { tag = "Bounds" };
-		TestWeapons.Knock(w, floor);
+		Knock(w, floor);
 		EngineHost.RunFor(0.5f);
 		Assert.InRange(w.transform.position.x, 1f, 1.99f);
 		Assert.Equal(-1f, w.transform.localScale.x);
 		Assert.True(w.spark.activeSelf);
-		TestWeapons.Knock(w, s.generator.baddie.rightLeg);
+		Knock(w, s.generator.baddie.rightLeg);
 		Assert.True(w.exploded);
 		Assert.Equal(80f, Health(s));
 	}
@@ -240,10 +164,10 @@ public class ExplosiveTests : GameTest
 		IncendiaryFireController f = firePrefab.AddComponent<IncendiaryFireController>();
 		Collider2D fc = firePrefab.AddComponent<Collider2D>();
 		fc.isTrigger = true;
-		TestWeapons.Set(f, "fireCollider", fc);
-		TestWeapons.Set(f, "upForce", 50f);
+		Set(f, "fireCollider", fc);
+		Set(f, "upForce", 50f);
 		g.fire = firePrefab;
-		TestWeapons.Spawn<IncendiaryGrenadeController>(s, g, 1f, 0f);
+		Spawn(s, g, 1f);
 		EngineHost.RunFor(1.1f);
 		Assert.Equal(80f, Health(s));
 		f = Object.FindObjectsOfType<IncendiaryFireController>().Single();
@@ -259,21 +183,21 @@ public class ExplosiveTests : GameTest
 
 	static T Scatter<T, TBit>(string field, float maxSpeed, float reach) where T : WeaponController where TBit : MonoBehaviour
 	{
-		T bomb = TestWeapons.Prefab<T>(typeof(T).Name);
+		T bomb = Prefab<T>(10f);
 		GameObject bit = EngineHost.CreatePrefab(typeof(TBit).Name);
 		bit.AddComponent<Rigidbody2D>();
 		bit.AddComponent<Collider2D>();
 		TBit c = bit.AddComponent<TBit>();
-		TestWeapons.Set(c, "bombExplosion", TestWeapons.Particles("Blast"));
-		TestWeapons.Set(c, "weaponDamage", 5f);
-		TestWeapons.Set(c, "explodeTime", 2f);
-		TestWeapons.Set(c, "explodeTimeVariance", 0.5f);
-		TestWeapons.Set(c, "explosionPower", 10f);
-		TestWeapons.Set(c, "maxDistanceOfEffect", reach);
-		TestWeapons.Set(c, "explodeVelocity", 1f);
-		TestWeapons.Set(bomb, field + "Prefab", bit);
-		TestWeapons.Set(bomb, field + "sProduced", 3);
-		TestWeapons.Set(bomb, "max" + char.ToUpper(field[0]) + field.Substring(1) + "Speed", maxSpeed);
+		Set(c, "bombExplosion", Particles("Blast"));
+		Set(c, "weaponDamage", 5f);
+		Set(c, "explodeTime", 2f);
+		Set(c, "explodeTimeVariance", 0.5f);
+		Set(c, "explosionPower", 10f);
+		Set(c, "maxDistanceOfEffect", reach);
+		Set(c, "explodeVelocity", 1f);
+		Set(bomb, field + "Prefab", bit);
+		Set(bomb, field + "sProduced", 3);
+		Set(bomb, "max" + char.ToUpper(field[0]) + field.Substring(1) + "Speed", maxSpeed);
 		return bomb;
 	}
 
@@ -282,8 +206,8 @@ public class ExplosiveTests : GameTest
 	{
 		MainScene s = Play();
 		ClusterBombController c = Scatter<ClusterBombController, GrenadeController>("grenade", 0.5f, 10f);
-		c.explosion = TestWeapons.Particles("Blast");
-		c = TestWeapons.Spawn<ClusterBombController>(s, c, 1f, 3f);
+		c.explosion = Particles("Blast");
+		c = Spawn(s, c, 1f, 3f);
 		Assert.Equal(-1.5f, c.transform.position.y);
 		c.gameObject.SendMessage("OnAnimationEvent");
 		EngineHost.RunFrame();
@@ -291,17 +215,17 @@ public class ExplosiveTests : GameTest
 		GrenadeController[] g = Object.FindObjectsOfType<GrenadeController>();
 		Assert.Equal(3, g.Length);
 		Assert.All(g, x => Assert.Same(s.generator.baddie.body, x.target));
-		TestWeapons.Knock(g[0], null, 20f);
+		Knock(g[0], null, 20f);
 		EngineHost.RunFrame();
 		Assert.Equal(3, Object.FindObjectsOfType<GrenadeController>().Length);
 		g[0].rigidbody2D.velocity = new Vector2(3f, 0f);
-		TestWeapons.Knock(g[0], null, 20f);
+		Knock(g[0], null, 20f);
 		EngineHost.RunFrame();
 		Assert.Equal(95f, Health(s));
 		EngineHost.RunFor(2.6f);
 		Assert.Empty(Object.FindObjectsOfType<GrenadeController>());
 		Assert.Equal(85f, Health(s));
-		Assert.Equal(4, TestWeapons.Count("Blast"));
+		Assert.Equal(4, Count("Blast"));
 	}
 
 	[Fact]
@@ -309,13 +233,13 @@ public class ExplosiveTests : GameTest
 	{
 		MainScene s = Play();
 		BananaBombController b = Scatter<BananaBombController, BananaController>("banana", 0.1f, 1f);
-		b = TestWeapons.Spawn<BananaBombController>(s, b, 4f, 0f);
+		b = Spawn(s, b, 4f);
 		b.gameObject.SendMessage("OnAnimationEvent");
 		Assert.Equal(3, Object.FindObjectsOfType<BananaController>().Length);
 		EngineHost.RunFor(2.6f);
 		Assert.Empty(Object.FindObjectsOfType<BananaController>());
 		Assert.Equal(100f, Health(s));
-		b = TestWeapons.Spawn<BananaBombController>(s, Scatter<BananaBombController, BananaController>("banana", 0.1f, 3f), 0.5f, 0f);
+		b = Spawn(s, Scatter<BananaBombController, BananaController>("banana", 0.1f, 3f), 0.5f);
 		b.gameObject.SendMessage("OnAnimationEvent");
 		EngineHost.RunFor(2.6f);
 		Assert.Equal(85f, Health(s));
@@ -326,11 +250,11 @@ public class ExplosiveTests : GameTest
 	{
 		MainScene s = Play();
 		PropaneTankController p = Bomb<PropaneTankController>(1000f);
-		p.gameObject.AddComponent<AudioSource>().clip = TestWeapons.Clip("Leak");
-		p.hit = TestWeapons.Child(p, "Clang").AddComponent<AudioSource>();
-		p.particles = new[] { TestWeapons.Child(p, "Gas").AddComponent<ParticleSystem>() };
+		p.gameObject.AddComponent<AudioSource>().clip = Clip("Leak");
+		p.hit = Child(p, "Clang").AddComponent<AudioSource>();
+		p.particles = new[] { Child(p, "Gas").AddComponent<ParticleSystem>() };
 		p.particles[0].enableEmission = false;
-		p = TestWeapons.Spawn<PropaneTankController>(s, p, 1f, 1.5f);
+		p = Spawn(s, p, 1f, 1.5f);
 		GameObject bullet = (GameObject)Object.Instantiate(s.bulletPrefab);
 		p.gameObject.SendMessage("OnTriggerEnter2D", bullet.collider2D);
 		EngineHost.RunFrame();
@@ -346,25 +270,25 @@ public class ExplosiveTests : GameTest
 	public void SodaSpraysHimWithoutBloodUntilEmptyThenFades()
 	{
 		MainScene s = Play();
-		SodaAndMentosController m = TestWeapons.Prefab<SodaAndMentosController>("Soda", 2f);
+		SodaAndMentosController m = Prefab<SodaAndMentosController>(2f, "Soda");
 		m.gameObject.AddComponent<AudioSource>();
 		m.rigidbody2D.mass = 1000f;
-		m.forcePosition = TestWeapons.Child(m, "Nozzle", 0f, 1f);
-		m.spray = TestWeapons.Child(m, "Spray").AddComponent<Collider2D>();
+		m.forcePosition = Child(m, "Nozzle", 0f, 1f);
+		m.spray = Child(m, "Spray").AddComponent<Collider2D>();
 		m.maxDistanceOfEffect = 5f;
 		m.waterPower = 3f;
 		m.life = 2;
 		tk2dSpriteAnimationClip.WrapMode once = tk2dSpriteAnimationClip.WrapMode.Once;
-		m.anim = TestWeapons.Animator(m.gameObject,
-			TestWeapons.Clip("Start", 10f, once, new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame { triggerEvent = true, eventInfo = "GotoLoop" }),
-			TestWeapons.Clip("Loop", 10f, tk2dSpriteAnimationClip.WrapMode.Loop, new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame { triggerEvent = true, eventInfo = "GotoEnd" }),
-			TestWeapons.Clip("End", 10f, once, new tk2dSpriteAnimationFrame()));
+		m.anim = Animator(m.gameObject,
+			Clip("Start", 10f, once, new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame { triggerEvent = true, eventInfo = "GotoLoop" }),
+			Clip("Loop", 10f, tk2dSpriteAnimationClip.WrapMode.Loop, new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame { triggerEvent = true, eventInfo = "GotoEnd" }),
+			Clip("End", 10f, once, new tk2dSpriteAnimationFrame()));
 		m.anim.playAutomatically = true;
-		m = TestWeapons.Spawn<SodaAndMentosController>(s, m, 2f, 0f);
+		m = Spawn(s, m, 2f);
 		Collider2D arm = s.generator.baddie.rightArm.collider2D;
 		m.gameObject.SendMessage("OnTriggerEnter2D", arm);
 		Assert.Equal(98f, Health(s));
-		Assert.Equal(0, TestWeapons.Count("Blood"));
+		Assert.Equal(0, Count("Blood"));
 		Assert.True(s.generator.baddie.showBlood);
 		EngineHost.RunFor(0.35f);
 		Assert.Equal("Loop", m.anim.CurrentClip.name);
@@ -382,18 +306,18 @@ public class ExplosiveTests : GameTest
 	public void HomingChickenHeadsForHimAndBurstsInFeathers()
 	{
 		MainScene s = Play();
-		HomingChickenController c = TestWeapons.Prefab<HomingChickenController>("Chicken", 5f);
+		HomingChickenController c = Prefab<HomingChickenController>(5f, "Chicken");
 		c.speed = 3f;
-		c.featherParticles1 = c.featherParticles2 = TestWeapons.Particles("Feathers");
-		c = TestWeapons.Spawn<HomingChickenController>(s, c, 5f, 4f);
+		c.featherParticles1 = c.featherParticles2 = Particles("Feathers");
+		c = Spawn(s, c, 5f, 4f);
 		Vector3 head = s.generator.baddie.head.transform.position;
 		float start = (c.transform.position - head).magnitude;
 		EngineHost.RunFor(1.5f);
 		Assert.True((c.transform.position - head).magnitude < start - 2f);
-		TestWeapons.Knock(c, s.generator.baddie.head);
+		Knock(c, s.generator.baddie.head);
 		EngineHost.RunFrame();
 		Assert.Equal(95f, Health(s));
-		Assert.Equal(2, TestWeapons.Count("Feathers"));
+		Assert.Equal(2, Count("Feathers"));
 		Assert.True(c == null);
 	}
 }

@@ -3,15 +3,16 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestWeapons;
 
 public class GunTests : GameTest
 {
-	static GunController Gun(Type type, Type bullet = null)
+	static T Gun<T>(Type bullet = null) where T : GunController
 	{
-		GunController g = (GunController)HeldWeaponTests.Weapon(type, 2f);
-		g.target = HeldWeaponTests.Child(g.gameObject, "Target");
+		T g = Prefab<T>(2f, held: true);
+		g.target = Child(g, "Target");
 		g.fireAnimator = g.gameObject.AddComponent<tk2dSpriteAnimator>();
-		g.soundOnFire = HeldWeaponTests.Clip("Shot");
+		g.soundOnFire = Clip("Shot", 0.5f);
 		g.delayBetweenShots = 5f;
 		GameObject b = g.bulletPrefab = EngineHost.CreatePrefab("Bullet");
 		b.AddComponent<Rigidbody2D>().gravityScale = 0f;
@@ -21,15 +22,10 @@ public class GunTests : GameTest
 		return g;
 	}
 
-	static T Gun<T>(Type bullet = null) where T : GunController { return (T)Gun(typeof(T), bullet); }
-
 	// A tap drops the gun at (x, 0); the finger then sits behind it, so it aims left at him.
 	static T Fire<T>(MainScene s, T prefab, float x = 3f, float aimY = 0f) where T : GunController
 	{
-		s.generator.currentWeapon = prefab.gameObject;
-		EngineHost.SetInput(new Vector3(x, 0f, 0f));
-		s.generator.gameObject.SendMessage("OnMouseDown");
-		T g = s.generator.weapons.Last().GetComponent<T>();
+		T g = Spawn(s, prefab, x);
 		EngineHost.SetInput(new Vector3(x + 1f, aimY, 0f));
 		EngineHost.RunFrames(2);
 		return g;
@@ -45,15 +41,14 @@ public class GunTests : GameTest
 	{
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
-		Type[] types = { typeof(RevolverGunController), typeof(ShotgunController), typeof(SniperRifleGunController),
-			typeof(SpasGunController), typeof(SubmachineGunController), typeof(GrachGunController) };
-		foreach (GunController prefab in types.Select(t => Gun(t)).Prepend(s.gunPrefab.GetComponent<GunController>()))
+		foreach (GunController prefab in new GunController[] { s.gunPrefab.GetComponent<GunController>(), Gun<RevolverGunController>(), Gun<ShotgunController>(),
+			Gun<SniperRifleGunController>(), Gun<SpasGunController>(), Gun<SubmachineGunController>(), Gun<GrachGunController>() })
 		{
 			GunController g = Fire(s, prefab);
 			BulletController shot = Shots(g).Single();
 			Assert.True(shot.rigidbody2D.velocity.x < -5f, prefab.name);
 			float health = b.health;
-			HeldWeaponTests.Touch(shot, b.head);
+			Touch(shot, b.head);
 			Assert.Equal(health - prefab.weaponDamage, b.health);
 			EngineHost.SetInput(Vector3.zero, true);
 			EngineHost.RunFrame();
@@ -102,7 +97,7 @@ public class GunTests : GameTest
 			Assert.True(((Vector2)offset).magnitude <= 0.1001f);
 		}
 		Assert.True(shots.Select(x => x.rigidbody2D.velocity).Distinct().Count() > 1);
-		HeldWeaponTests.Touch(shots[0], b.head);
+		Touch(shots[0], b.head);
 		Assert.True(b.head.rigidbody2D.velocity == new Vector2(-1f, -1f).normalized * 100f * Time.fixedDeltaTime);
 		EngineHost.SetInput(new Vector3(2f, 1f, 0f));
 		EngineHost.RunFrame();
@@ -117,9 +112,9 @@ public class GunTests : GameTest
 		BaddieController b = s.generator.baddie;
 		AlienGunController g = Fire(s, Gun<AlienGunController>(typeof(AlienBoltController)));
 		BulletController bolt = Shots(g).Single();
-		HeldWeaponTests.Touch(bolt, b.head);
+		Touch(bolt, b.head);
 		EngineHost.RunFrame();
-		HeldWeaponTests.Touch(bolt, b.body);
+		Touch(bolt, b.body);
 		EngineHost.RunFrame();
 		Assert.Equal(96f, b.health);
 		Assert.True(bolt != null);
@@ -164,11 +159,11 @@ public class GunTests : GameTest
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
 		CannonController prefab = Gun<CannonController>(typeof(CannonballController));
-		prefab.cannon = HeldWeaponTests.Child(prefab.gameObject, "Barrel");
-		prefab.cannonBase = HeldWeaponTests.Child(prefab.gameObject, "Base");
+		prefab.cannon = Child(prefab, "Barrel");
+		prefab.cannonBase = Child(prefab, "Base");
 		prefab.barrelAnimator = prefab.cannon.AddComponent<tk2dSpriteAnimator>();
 		prefab.baseAnimator = prefab.cannonBase.AddComponent<tk2dSpriteAnimator>();
-		prefab.cannonBallSpawnPoint = HeldWeaponTests.Child(prefab.cannon, "Muzzle").transform;
+		prefab.cannonBallSpawnPoint = Child(prefab.cannon.transform, "Muzzle").transform;
 		prefab.cannonBallSpawnPoint.localPosition = new Vector3(-1f, 0.5f, 0f);
 		prefab.delayBetweenShots = 3f;
 		prefab.bulletPrefab.GetComponent<CannonballController>().collisionSound = prefab.bulletPrefab.AddComponent<AudioSource>();
@@ -179,8 +174,8 @@ public class GunTests : GameTest
 		BulletController ball = Shots(g).Single();
 		Assert.True(ball.rigidbody2D.velocity.x < -5f);
 		Assert.InRange(ball.transform.position.y, 0.49f, 0.51f);
-		HeldWeaponTests.Bump(ball.gameObject, b.body);
-		HeldWeaponTests.Bump(ball.gameObject, b.head);
+		Bump(ball.gameObject, b.body);
+		Bump(ball.gameObject, b.head);
 		Assert.Equal(98f, b.health);
 		EngineHost.RunFor(1.5f);
 		Assert.Single(Shots(g));
@@ -193,8 +188,8 @@ public class GunTests : GameTest
 		BaddieController b = s.generator.baddie;
 		StaplerController g = Fire(s, Gun<StaplerController>(typeof(StapleController)));
 		BulletController staple = Shots(g).Single();
-		HeldWeaponTests.Touch(staple, b.leftArm);
-		HeldWeaponTests.Touch(staple, b.leftArm);
+		Touch(staple, b.leftArm);
+		Touch(staple, b.leftArm);
 		Assert.Equal(98f, b.health);
 		Assert.True(b.leftArm.rigidbody2D.velocity == new Vector2(-40f * Time.fixedDeltaTime, 0f));
 		Assert.Same(b.leftArm.transform, staple.transform.parent);

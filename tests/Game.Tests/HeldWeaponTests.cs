@@ -1,49 +1,13 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static TestWeapons;
 
 public class HeldWeaponTests : GameTest
 {
-	internal static AudioClip Clip(string name) { return AudioClip.Create(name, 22050, 1, 44100, false, false); }
-
-	internal static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = Vector3.zero;
-		return go;
-	}
-
-	// A weapon prefab as the scene holds one: tagged, with body, collider, sound, sprite and its controller.
-	internal static WeaponController Weapon(Type type, float damage = 5f)
-	{
-		GameObject w = EngineHost.CreatePrefab(type.Name);
-		w.tag = "Weapon";
-		w.AddComponent<Rigidbody2D>();
-		w.AddComponent<Collider2D>();
-		w.AddComponent<AudioSource>();
-		WeaponController c = (WeaponController)w.AddComponent(type);
-		c.sprite = w.AddComponent<tk2dSprite>();
-		c.soundOnHit = Clip("Hit");
-		c.weaponDamage = damage;
-		return c;
-	}
-
-	static T Weapon<T>(float damage = 5f) where T : WeaponController { return (T)Weapon(typeof(T), damage); }
-
-	// A tap on the floor: the generator spawns its current weapon at the pointer.
-	internal static T Spawn<T>(MainScene s, T prefab, float x, float y = 0f) where T : WeaponController
-	{
-		s.generator.currentWeapon = prefab.gameObject;
-		EngineHost.SetInput(new Vector3(x, y, 0f));
-		s.generator.gameObject.SendMessage("OnMouseDown");
-		T w = s.generator.weapons.Last().GetComponent<T>();
-		EngineHost.RunFrame();
-		return w;
-	}
+	static T Held<T>(float damage = 5f) where T : WeaponController { return Prefab<T>(damage, held: true); }
 
 	static void Hold(Component w)
 	{
@@ -52,43 +16,27 @@ public class HeldWeaponTests : GameTest
 		EngineHost.RunFrame();
 	}
 
-	internal static void Touch(Component w, GameObject part, string message = "OnTriggerEnter2D")
-	{
-		w.gameObject.SendMessage(message, part.GetComponent<Collider2D>());
-	}
-
-	internal static void Bump(GameObject receiver, GameObject other)
-	{
-		receiver.SendMessage("OnCollisionEnter2D", new Collision2D { rigidbody = other.rigidbody2D, relativeVelocity = new Vector2(10f, 0f) });
-	}
-
-	static int Blood() { return UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Count(p => p.name == "Blood(Clone)"); }
-
 	static tk2dSpriteAnimator Breaks(WeaponController w, int hits)
 	{
-		tk2dSpriteAnimator a = w.gameObject.AddComponent<tk2dSpriteAnimator>();
-		a.Library = EngineHost.CreatePrefab("BreakAnimation").AddComponent<tk2dSpriteAnimation>();
-		a.Library.clips = new[] { new tk2dSpriteAnimationClip { name = "Break", frames = new[] { new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame() } } };
-		w.GetType().GetField("hitsRequiredToDegrade").SetValue(w, hits);
-		return a;
+		Set(w, "hitsRequiredToDegrade", hits);
+		return Animator(w.gameObject, Clip("Break", 30f, tk2dSpriteAnimationClip.WrapMode.Loop, Frames(3)));
 	}
 
 	static CattleProdController Prod()
 	{
-		CattleProdController prod = Weapon<CattleProdController>();
-		prod.electricity = Child(prod.gameObject, "Electricity");
+		CattleProdController prod = Held<CattleProdController>();
+		prod.electricity = Child(prod, "Electricity");
 		prod.electricity.SetActive(false);
 		prod.animator = prod.gameObject.AddComponent<tk2dSpriteAnimator>();
-		prod.soundOnIdle = Clip("Buzz");
+		prod.soundOnIdle = Clip("Buzz", 0.5f);
 		return prod;
 	}
 
 	static HoseController Hose()
 	{
-		HoseController hose = Weapon<HoseController>(1f);
-		typeof(HoseController).GetField("waterParticles", BindingFlags.NonPublic | BindingFlags.Instance)
-			.SetValue(hose, Child(hose.gameObject, "Water").AddComponent<ParticleSystem>());
-		hose.hoseSound = Clip("Water");
+		HoseController hose = Held<HoseController>(1f);
+		Set(hose, "waterParticles", Child(hose, "Water").AddComponent<ParticleSystem>());
+		hose.hoseSound = Clip("Water", 0.5f);
 		return hose;
 	}
 
@@ -97,27 +45,27 @@ public class HeldWeaponTests : GameTest
 	{
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
-		KatanaController katana = Weapon<KatanaController>();
+		KatanaController katana = Held<KatanaController>();
 		katana.animator = katana.gameObject.AddComponent<Animator>();
 		katana.collidersToMakeTriggerWhileDragging = new[] { katana.collider2D };
-		ChainsawController saw = Weapon<ChainsawController>();
+		ChainsawController saw = Held<ChainsawController>();
 		saw.spriteAnimator = saw.sparksAnimator = saw.gameObject.AddComponent<tk2dSpriteAnimator>();
-		saw.sparks = Child(saw.gameObject, "Sparks");
+		saw.sparks = Child(saw, "Sparks");
 		saw.collidersToMakeTriggersOnDrag = new Collider2D[0];
-		FlailController flail = Weapon<FlailController>();
-		flail.ball = Child(flail.gameObject, "Ball");
+		FlailController flail = Held<FlailController>();
+		flail.ball = Child(flail, "Ball");
 		ContactDelegator relay = flail.ball.AddComponent<ContactDelegator>();
 		relay.collisionDelegate2D = flail;
 		relay.ForwardOnCollisionEnter2D = true;
-		BattleaxeController axe = Weapon<BattleaxeController>();
-		TestWeapons.Set(axe, "animator", axe.gameObject.AddComponent<Animator>());
+		BattleaxeController axe = Held<BattleaxeController>();
+		Set(axe, "animator", axe.gameObject.AddComponent<Animator>());
 		axe.collidersToMakeTriggerWhileDragging = new[] { axe.collider2D };
-		NunchucksController chucks = Weapon<NunchucksController>();
-		GameObject end = Child(chucks.gameObject, "End");
+		NunchucksController chucks = Held<NunchucksController>();
+		GameObject end = Child(chucks, "End");
 		end.AddComponent<Rigidbody2D>();
 		end.AddComponent<Collider2D>();
 		end.AddComponent<AudioSource>();
-		chucks.audio.clip = Clip("Clack");
+		chucks.audio.clip = Clip("Clack", 0.5f);
 		chucks.otherEnd = end.AddComponent<NunchucksController>();
 		chucks.otherEnd.otherEnd = chucks;
 		chucks.hitSource = chucks.otherEnd.hitSource = chucks.audio;
@@ -129,18 +77,18 @@ public class HeldWeaponTests : GameTest
 			(katana, w => { Touch(w, b.head); Assert.True(w.collider2D.isTrigger); }),
 			(saw, w => { Touch(w, b.body); Touch(w, b.body, "OnTriggerStay2D"); }),
 			(Prod(), w => Touch(w, b.body)),
-			(Weapon<LawnmowerController>(), w => Bump(w.gameObject, b.leftLeg)),
+			(Held<LawnmowerController>(), w => Bump(w.gameObject, b.leftLeg)),
 			(flail, w => Bump(((FlailController)w).ball, b.head)),
-			(Weapon<BaseballBatController>(), w => swing(b.rightArm, w.gameObject)),
+			(Held<BaseballBatController>(), w => swing(b.rightArm, w.gameObject)),
 			(axe, w => { Touch(w, b.head); Assert.True(w.collider2D.isTrigger); }),
 			(chucks, w => { Assert.Same(b, ((NunchucksController)w).otherEnd.baddie); Assert.Same(w.generator, ((NunchucksController)w).otherEnd.generator); swing(b.head, ((NunchucksController)w).otherEnd.gameObject); Assert.True(w.audio.isPlaying); }),
-			(Weapon<GolfClubController>(), w => swing(b.rightArm, w.gameObject)),
-			(Weapon<TrolleyController>(), w => { w.transform.position = new Vector3(-3f, 3f, -2f); EngineHost.RunFrame(); Assert.Equal(-1f, w.transform.localScale.x); swing(b.leftLeg, w.gameObject); }),
+			(Held<GolfClubController>(), w => swing(b.rightArm, w.gameObject)),
+			(Held<TrolleyController>(), w => { w.transform.position = new Vector3(-3f, 3f, -2f); EngineHost.RunFrame(); Assert.Equal(-1f, w.transform.localScale.x); swing(b.leftLeg, w.gameObject); }),
 		};
 		float x = 2f;
 		foreach (var (prefab, hit) in cases)
 		{
-			WeaponController w = Spawn(s, prefab, x += 2f, 3f);
+			WeaponController w = Spawn(s, prefab, x += 2f, 3f, runFrame: true);
 			Hold(w);
 			float health = b.health;
 			hit(w);
@@ -157,22 +105,22 @@ public class HeldWeaponTests : GameTest
 	{
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
-		ChairController chair = Weapon<ChairController>(1f);
+		ChairController chair = Held<ChairController>(1f);
 		chair.animator = chair.gameObject.AddComponent<Animator>();
 		chair.chairStateAnimator = Breaks(chair, 2);
-		LadderController ladder = Weapon<LadderController>(1f);
+		LadderController ladder = Held<LadderController>(1f);
 		ladder.ladderStateAnimator = Breaks(ladder, 2);
-		RiotShieldController shield = Weapon<RiotShieldController>(1f);
+		RiotShieldController shield = Held<RiotShieldController>(1f);
 		shield.riotShieldStateAnimator = Breaks(shield, 2);
 		shield.hitAudioPlayer = shield.audio;
-		TableController table = Weapon<TableController>(1f);
+		TableController table = Held<TableController>(1f);
 		table.tableStateAnimator = Breaks(table, 2);
 		table.colliders = new[] { table.collider2D, table.gameObject.AddComponent<Collider2D>(), table.gameObject.AddComponent<Collider2D>() };
 		Collider2D[] tableColliders = null;
 		float x = 2f;
 		foreach (WeaponController prefab in new WeaponController[] { chair, ladder, shield, table })
 		{
-			WeaponController w = Spawn(s, prefab, x += 2f, 3f);
+			WeaponController w = Spawn(s, prefab, x += 2f, 3f, runFrame: true);
 			Hold(w);
 			tk2dSpriteAnimator breaks = w.GetComponent<tk2dSpriteAnimator>();
 			int hits = w is TableController ? 4 : 6;
@@ -202,7 +150,7 @@ public class HeldWeaponTests : GameTest
 	{
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
-		CattleProdController prod = Spawn(s, Prod(), 4f, 3f);
+		CattleProdController prod = Spawn(s, Prod(), 4f, 3f, runFrame: true);
 		Touch(prod, b.head);
 		Assert.Equal(100f, b.health);
 		Assert.False(b.state.activeSelf);
@@ -231,9 +179,9 @@ public class HeldWeaponTests : GameTest
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
 		Vector3 finger = new Vector3(0.5f, 0.5f, 0f);
-		foreach (WeaponController prefab in new WeaponController[] { Weapon<CatController>(1f), Hose(), Weapon<PepperSprayController>(1f) })
+		foreach (WeaponController prefab in new WeaponController[] { Held<CatController>(1f), Hose(), Held<PepperSprayController>(1f) })
 		{
-			WeaponController w = Spawn(s, prefab, 2f);
+			WeaponController w = Spawn(s, prefab, 2f, runFrame: true);
 			EngineHost.SetInput(finger);
 			float health = b.health;
 			Touch(w, b.head);
@@ -257,9 +205,9 @@ public class HeldWeaponTests : GameTest
 	{
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
-		LightningController bolt = Weapon<LightningController>();
+		LightningController bolt = Held<LightningController>();
 		bolt.gameObject.AddComponent<LightningBolt>();
-		bolt = Spawn(s, bolt, 2f, 2f);
+		bolt = Spawn(s, bolt, 2f, 2f, runFrame: true);
 		Assert.Same(b.head.transform, bolt.GetComponent<LightningBolt>().target);
 		Assert.True(b.state.activeSelf);
 		Assert.Equal(100f, b.health);
@@ -278,7 +226,7 @@ public class HeldWeaponTests : GameTest
 	{
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
-		HoseController hose = Spawn(s, Hose(), 1f, 5f);
+		HoseController hose = Spawn(s, Hose(), 1f, 5f, runFrame: true);
 		Assert.Equal(2.3f, hose.transform.position.y);
 		EngineHost.SetInput(new Vector3(1f, 0f, 0f));
 		EngineHost.RunFrame();
@@ -286,7 +234,7 @@ public class HeldWeaponTests : GameTest
 		Touch(hose, b.body, "OnTriggerStay2D");
 		Assert.Equal(98f, b.health);
 		Assert.True(b.body.rigidbody2D.velocity.x < 0f);
-		Assert.Equal(0, Blood());
+		Assert.Equal(0, Count("Blood"));
 		EngineHost.SetInput(new Vector3(2f, 0f, 0f));
 		EngineHost.RunFrame();
 		Touch(hose, b.body);
@@ -302,13 +250,13 @@ public class HeldWeaponTests : GameTest
 	{
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
-		PepperSprayController spray = Spawn(s, Weapon<PepperSprayController>(1f), 1f, 1.5f);
+		PepperSprayController spray = Spawn(s, Held<PepperSprayController>(1f), 1f, 1.5f, runFrame: true);
 		Touch(spray, b.head);
 		Assert.True(b.tears.All(t => t.enableEmission));
 		EngineHost.RunFrames(3);
 		Assert.Equal(97f, b.health);
 		Assert.Equal(2, b.head.GetComponent<tk2dSpriteAnimator>().CurrentFrame);
-		Assert.Equal(0, Blood());
+		Assert.Equal(0, Count("Blood"));
 		Touch(spray, b.head, "OnTriggerExit2D");
 		EngineHost.RunFrames(3);
 		Assert.Equal(97f, b.health);
@@ -326,15 +274,15 @@ public class HeldWeaponTests : GameTest
 	{
 		MainScene s = Play();
 		BaddieController b = s.generator.baddie;
-		FlamingTorchController torch = Weapon<FlamingTorchController>();
+		FlamingTorchController torch = Held<FlamingTorchController>();
 		torch.expiryTime = 1f;
-		torch = Spawn(s, torch, 3f, 1f);
+		torch = Spawn(s, torch, 3f, 1f, runFrame: true);
 		Touch(torch, b.body);
 		Assert.True(b.state.activeSelf);
 		Assert.Equal("Fire", b.state.GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
 		Assert.False(b.head.renderer.enabled);
 		Assert.Equal(100f, b.health);
-		Assert.Equal(0, Blood());
+		Assert.Equal(0, Count("Blood"));
 		EngineHost.RunFor(1.5f);
 		Assert.True(b.state.activeSelf);
 		Touch(torch, b.body);
@@ -348,7 +296,7 @@ public class HeldWeaponTests : GameTest
 	public void FlippingWeaponsAimAtTheTargetAndStayUpright()
 	{
 		MainScene s = Play();
-		PepperSprayController spray = Spawn(s, Weapon<PepperSprayController>(0f), 2f, 1.5f);
+		PepperSprayController spray = Spawn(s, Held<PepperSprayController>(0f), 2f, 1.5f, runFrame: true);
 		foreach ((float x, float y, float angle, float scaleY) in new[] { (-2f, 1.5f, 180f, -1f), (0f, 3.5f, 90f, 1f), (2f, 1.5f, 0f, 1f) })
 		{
 			EngineHost.SetInput(new Vector3(x, y, 0f));
@@ -356,10 +304,10 @@ public class HeldWeaponTests : GameTest
 			Assert.Equal(angle, spray.transform.localEulerAngles.z, 2);
 			Assert.Equal(scaleY, spray.transform.localScale.y);
 		}
-		KatanaController katana = Weapon<KatanaController>();
+		KatanaController katana = Held<KatanaController>();
 		katana.animator = katana.gameObject.AddComponent<Animator>();
 		katana.collidersToMakeTriggerWhileDragging = new Collider2D[0];
-		katana = Spawn(s, katana, 4f, 3f);
+		katana = Spawn(s, katana, 4f, 3f, runFrame: true);
 		Hold(katana);
 		Assert.Equal(1f, katana.transform.localScale.x);
 		katana.transform.position = new Vector3(-3f, 3f, -2f);

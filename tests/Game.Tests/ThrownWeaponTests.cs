@@ -1,52 +1,51 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestWeapons;
 
 public class ThrownWeaponTests : GameTest
 {
 	static T Thrown<T>(string name, float speed) where T : TargetedProjectileController
 	{
-		T t = TestWeapons.Prefab<T>(name, 5f);
+		T t = Prefab<T>(5f, name);
 		t.speed = speed;
 		return t;
 	}
-
-	static float Health(MainScene s) { return s.generator.baddie.health; }
 
 	[Fact]
 	public void ThrownSnowballFliesAtHimAndSplashes()
 	{
 		MainScene s = Play();
 		SnowballController b = Thrown<SnowballController>("Snowball", 4f);
-		b.splashParticles = TestWeapons.Particles("Splash");
-		b = TestWeapons.Spawn<SnowballController>(s, b, 4f, 0f);
+		b.splashParticles = Particles("Splash");
+		b = Spawn(s, b, 4f);
 		EngineHost.RunFor(0.5f);
 		Assert.InRange(b.transform.position.x, 1.9f, 2.1f);
-		TestWeapons.Knock(b, s.generator.baddie.body);
+		Knock(b, s.generator.baddie.body);
 		EngineHost.RunFrame();
 		Assert.Equal(95f, Health(s));
 		Assert.True(b == null);
 		ParticleSystem splash = Object.FindObjectsOfType<ParticleSystem>().Single(p => p.name == "Splash(Clone)");
 		Assert.Equal(-4f, splash.rigidbody2D.velocity.x, 3);
 		CrockeryController c = Thrown<CrockeryController>("Crockery", 4f);
-		TestWeapons.Set(c, "animator", TestWeapons.Animator(c.gameObject, TestWeapons.Clip("Plates", 1f, tk2dSpriteAnimationClip.WrapMode.Single, new tk2dSpriteAnimationFrame(), new tk2dSpriteAnimationFrame())));
-		TestWeapons.Set(c, "particlesForCrockery1", new[] { TestWeapons.Particles("Shards") });
-		TestWeapons.Set(c, "particlesForCrockery2", new[] { TestWeapons.Particles("Shards") });
-		c = TestWeapons.Spawn<CrockeryController>(s, c, -4f, 1.5f);
+		Set(c, "animator", Animator(c.gameObject, Clip("Plates", 1f, tk2dSpriteAnimationClip.WrapMode.Single, Frames(2))));
+		Set(c, "particlesForCrockery1", new[] { Particles("Shards") });
+		Set(c, "particlesForCrockery2", new[] { Particles("Shards") });
+		c = Spawn(s, c, -4f, 1.5f);
 		Assert.True(c.rigidbody2D.velocity.x > 3f);
-		TestWeapons.Knock(c, s.generator.baddie.body);
+		Knock(c, s.generator.baddie.body);
 		EngineHost.RunFrame();
 		Assert.True(c == null);
-		Assert.Equal(1, TestWeapons.Count("Shards"));
-		MicrophoneController mic = TestWeapons.Prefab<MicrophoneController>("Microphone", 5f);
-		mic.gameObject.AddComponent<AudioSource>().clip = TestWeapons.Clip("Feedback");
-		FootballController ball = TestWeapons.Spawn<FootballController>(s, TestWeapons.Prefab<FootballController>("Football", 5f), 1f, 2f);
-		mic = TestWeapons.Spawn<MicrophoneController>(s, mic, -1f, 2f);
+		Assert.Equal(1, Count("Shards"));
+		MicrophoneController mic = Prefab<MicrophoneController>(5f, "Microphone");
+		mic.gameObject.AddComponent<AudioSource>().clip = Clip("Feedback");
+		FootballController ball = Spawn(s, Prefab<FootballController>(5f, "Football"), 1f, 2f);
+		mic = Spawn(s, mic, -1f, 2f);
 		foreach (WeaponController w in new WeaponController[] { ball, mic })
 		{
 			System.Threading.Thread.Sleep(110);
-			HeldWeaponTests.Bump(s.generator.baddie.head, w.gameObject);
-			TestWeapons.Knock(w, s.generator.baddie.head);
+			Bump(s.generator.baddie.head, w.gameObject);
+			Knock(w, s.generator.baddie.head);
 		}
 		Assert.Equal(80f, Health(s));
 		Assert.Single(Object.FindObjectsOfType<AudioSource>(), a => a.name == "One shot audio");
@@ -57,16 +56,16 @@ public class ThrownWeaponTests : GameTest
 	public void BoomerangWrapsAcrossTheScreenAndSinksToHisHeight()
 	{
 		MainScene s = Play();
-		BoomerangController b = TestWeapons.Prefab<BoomerangController>("Boomerang", 5f);
+		BoomerangController b = Prefab<BoomerangController>(5f, "Boomerang");
 		b.speed = 10f;
-		b = TestWeapons.Spawn<BoomerangController>(s, b, 4f, 2f);
+		b = Spawn(s, b, 4f, 2f);
 		Assert.Equal(new Vector2(-10f, 0f), b.rigidbody2D.velocity);
 		EngineHost.RunFor(0.9f);
 		Assert.True(b.transform.position.x < -4f);
 		EngineHost.RunFor(0.1f);
 		Assert.InRange(b.transform.position.x, 3.5f, 5f);
 		Assert.True(b.rigidbody2D.velocity.x < 0f && b.transform.position.y < 1f);
-		TestWeapons.Knock(b, s.generator.baddie.head);
+		Knock(b, s.generator.baddie.head);
 		EngineHost.RunFrame();
 		Assert.Equal(95f, Health(s));
 		Assert.True(b == null);
@@ -82,30 +81,30 @@ public class ThrownWeaponTests : GameTest
 		{
 			FoodController f = Thrown<FoodController>("Food", 3f);
 			f.foodType = types[i];
-			f.splashParticles = new[] { TestWeapons.Particles("Crumbs"), TestWeapons.Particles("Juice") };
-			TestWeapons.Set(f, "animator", TestWeapons.Animator(f.gameObject, TestWeapons.Clip("Food", 1f, tk2dSpriteAnimationClip.WrapMode.Single,
+			f.splashParticles = new[] { Particles("Crumbs"), Particles("Juice") };
+			Set(f, "animator", Animator(f.gameObject, Clip("Food", 1f, tk2dSpriteAnimationClip.WrapMode.Single,
 				Enumerable.Range(0, 3).Select(n => new tk2dSpriteAnimationFrame { spriteId = 10 + n }).ToArray())));
-			f = TestWeapons.Spawn<FoodController>(s, f, 3f, 3f * i);
+			f = Spawn(s, f, 3f, 3f * i);
 			Assert.Equal(weapons[i], f.weaponType);
 			Assert.Equal(10 + i, f.sprite.spriteId);
 			if (i < 2) continue;
-			TestWeapons.Knock(f, s.generator.baddie.head);
+			Knock(f, s.generator.baddie.head);
 			EngineHost.RunFrame();
 			Assert.True(f == null);
 		}
 		Assert.Equal(95f, Health(s));
-		Assert.True(TestWeapons.Count("Crumbs") == 1 && TestWeapons.Count("Juice") == 1);
+		Assert.True(Count("Crumbs") == 1 && Count("Juice") == 1);
 	}
 
 	[Fact]
 	public void SaiSticksInHimOnceThenFadesAway()
 	{
 		MainScene s = Play();
-		SaiController sai = TestWeapons.Spawn<SaiController>(s, Thrown<SaiController>("Sai", 6f), 3f, 0f);
+		SaiController sai = Spawn(s, Thrown<SaiController>("Sai", 6f), 3f);
 		GameObject body = s.generator.baddie.body;
 		Assert.Equal(180f, sai.transform.localEulerAngles.z, 2);
-		TestWeapons.Knock(sai, body);
-		TestWeapons.Knock(sai, body);
+		Knock(sai, body);
+		Knock(sai, body);
 		Assert.Equal(95f, Health(s));
 		Assert.False(sai.collider2D.enabled);
 		Vector3 offset = sai.transform.position - body.transform.position;
@@ -113,7 +112,7 @@ public class ThrownWeaponTests : GameTest
 		EngineHost.RunFor(1f);
 		Assert.Equal(offset.y, sai.transform.position.y - body.transform.position.y, 3);
 		Assert.InRange(sai.sprite.color.a, 0.3f, 0.7f);
-		TestWeapons.Tap(s, sai.transform.position.x, sai.transform.position.y);
+		Tap(s, sai.transform.position.x, sai.transform.position.y);
 		Assert.False(sai.isDragging);
 		EngineHost.RunFor(1.2f);
 		Assert.True(sai == null);
@@ -123,18 +122,18 @@ public class ThrownWeaponTests : GameTest
 	public void DinosaurLandsAndStompsHimOnlyOnce()
 	{
 		MainScene s = Play();
-		DinosaurController d = TestWeapons.Prefab<DinosaurController>("Dinosaur", 30f);
-		DinosaurAnimationController legs = TestWeapons.Child(d, "Legs").AddComponent<DinosaurAnimationController>();
+		DinosaurController d = Prefab<DinosaurController>(30f, "Dinosaur");
+		DinosaurAnimationController legs = Child(d, "Legs").AddComponent<DinosaurAnimationController>();
 		legs.dinosaur = d.gameObject;
-		TestWeapons.Set(legs, "particles", TestWeapons.Particles("Dust"));
-		d = TestWeapons.Spawn<DinosaurController>(s, d, 2f, 4f);
+		Set(legs, "particles", Particles("Dust"));
+		d = Spawn(s, d, 2f, 4f);
 		Assert.Equal(0.5f, d.transform.position.y);
 		legs = d.GetComponentInChildren<DinosaurAnimationController>();
 		legs.gameObject.SendMessage("OnStompHitGround");
 		ParticleSystem dust = Object.FindObjectsOfType<ParticleSystem>().Single(p => p.name == "Dust(Clone)");
 		Assert.Equal(new Vector3(2f, -2.5f, -2.5f), dust.transform.position);
-		TestWeapons.Knock(legs, s.generator.baddie.body);
-		TestWeapons.Knock(legs, s.generator.baddie.head);
+		Knock(legs, s.generator.baddie.body);
+		Knock(legs, s.generator.baddie.head);
 		Assert.Equal(70f, Health(s));
 		legs.gameObject.SendMessage("OnAnimFinish");
 		EngineHost.RunFrame();
@@ -165,27 +164,27 @@ public class ThrownWeaponTests : GameTest
 	public void DroppedWeaponsExpireAfterReleaseAndFadeOut()
 	{
 		MainScene s = Play();
-		FootballController ball = TestWeapons.Prefab<FootballController>("Football");
+		FootballController ball = Prefab<FootballController>(10f, "Football");
 		ball.expiryTime = 1f;
-		ball = TestWeapons.Spawn<FootballController>(s, ball, 2f, 0f);
-		TestWeapons.Tap(s, 2f, 0f);
+		ball = Spawn(s, ball, 2f);
+		Tap(s, 2f, 0f);
 		EngineHost.RunFor(3f);
 		Assert.Equal(1f, ball.sprite.color.a);
 		s.generator.gameObject.SendMessage("OnMouseUp");
 		EngineHost.RunFor(1.5f);
 		Assert.InRange(ball.sprite.color.a, 0.6f, 0.9f);
-		TestWeapons.Tap(s, 2f, 0f);
+		Tap(s, 2f, 0f);
 		Assert.False(ball.isDragging);
 		Assert.Single(s.generator.weapons);
 		EngineHost.RunFor(1.8f);
 		Assert.True(ball == null);
-		MicrophoneController mic = TestWeapons.Prefab<MicrophoneController>("Microphone");
+		MicrophoneController mic = Prefab<MicrophoneController>(10f, "Microphone");
 		mic.autoDestructs = false;
-		mic = TestWeapons.Spawn<MicrophoneController>(s, mic, -2f, 0f);
-		FootballController plain = TestWeapons.Prefab<FootballController>("Ball");
+		mic = Spawn(s, mic, -2f);
+		FootballController plain = Prefab<FootballController>(10f, "Ball");
 		plain.expiryTime = 1f;
 		plain.shouldFadeOut = false;
-		plain = TestWeapons.Spawn<FootballController>(s, plain, 4f, 0f);
+		plain = Spawn(s, plain, 4f);
 		EngineHost.RunFor(1.1f);
 		Assert.True(plain == null);
 		EngineHost.RunFor(15f);
