@@ -59,12 +59,10 @@ public static class AVAndroidInterface
 	public static class PlusOne
 	{
 		public static bool Shown;
-		public static float X;
-		public static float Y;
 
 		public static void Show() { Shown = true; }
 		public static void Hide() { Shown = false; }
-		public static void SetPosition(float x, float y) { X = x; Y = y; }
+		public static void SetPosition(float x, float y) { }
 	}
 
 	public static class Notifications

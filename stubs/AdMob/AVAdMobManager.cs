@@ -1,4 +1,4 @@
-// Stand-in for the AdMob plugin's manager: the banner's shown state and placement; interstitials come back with no fill, by message as the native side sends them.
+// Stand-in for the AdMob plugin's manager: the banner's shown state; interstitials come back with no fill, by message as the native side sends them.
 using UnityEngine;
 
 public enum AVAdPositionConfiguration { eAdConfigBottomCenter }
@@ -9,12 +9,11 @@ public class AVAdMobManager
 
 	// Readable by the host.
 	public static bool BannerShown;
-	public static AVAdPositionConfiguration BannerConfiguration;
 
 	public void ShowBanner() { BannerShown = true; }
 	public void HideBanner() { BannerShown = false; }
 	public bool IsAdvertShowing() { return BannerShown; }
-	public void SetBannerConfiguration(AVAdPositionConfiguration configuration) { BannerConfiguration = configuration; }
+	public void SetBannerConfiguration(AVAdPositionConfiguration configuration) { }
 
 	public void ShowBannerWithConfiguration(AVAdPositionConfiguration configuration)
 	{

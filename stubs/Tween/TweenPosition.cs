@@ -5,16 +5,8 @@ using UnityEngine;
 
 public class EventDelegate
 {
-	public delegate void Callback();
-
-	private Callback callback;
 	private MonoBehaviour target;
 	private string methodName;
-
-	public EventDelegate(Callback call)
-	{
-		callback = call;
-	}
 
 	public EventDelegate(MonoBehaviour target, string methodName)
 	{
@@ -24,11 +16,7 @@ public class EventDelegate
 
 	public void Execute()
 	{
-		if (callback != null)
-		{
-			callback();
-		}
-		else if (target != null)
+		if (target != null)
 		{
 			MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (method != null)

@@ -15,7 +15,7 @@ namespace UnityEngine
 
 	public enum KeyCode { Escape = 27 }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { }
 
 	public struct Touch
 	{

@@ -30,16 +30,14 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
 	// A running routine; resumed by the host's frames once what it waits on is over.
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		readonly IEnumerator routine;
 		readonly MonoBehaviour owner;

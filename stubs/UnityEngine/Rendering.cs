@@ -60,15 +60,13 @@ namespace UnityEngine
 		public static bool supportsImageEffects { get { return true; } }
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+	public enum HideFlags { HideAndDontSave = 13 }
 
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
-		[NonSerialized] bool playing;
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
+		// Nothing starts a system here, so none is playing.
+		public bool isPlaying { get { return false; } }
 	}
 
 	public class Animator : Behaviour

@@ -13,7 +13,7 @@ public class tk2dSpriteAnimationFrame
 [System.Serializable]
 public class tk2dSpriteAnimationClip
 {
-	public enum WrapMode { Loop, Once, PingPong, Single }
+	public enum WrapMode { Loop, Once, Single }
 
 	public string name = "";
 	public tk2dSpriteAnimationFrame[] frames = new tk2dSpriteAnimationFrame[0];
@@ -176,14 +176,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 				{
 					ProcessEvents(last, frame);
 				}
-				break;
-			case tk2dSpriteAnimationClip.WrapMode.PingPong:
-				int cycle = count > 1 ? count * 2 - 2 : 1;
-				int t = (int)clipTime % cycle;
-				frame = t < count ? t : cycle - t;
-				SetFrameInternal(frame);
-				if (frame != last)
-					ProcessEvents(frame - 1, frame);
 				break;
 			default:
 				frame = (int)clipTime;

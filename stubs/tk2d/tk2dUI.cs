@@ -42,10 +42,9 @@ public class tk2dUIScrollbar : MonoBehaviour
 	public GameObject highlightProgressBar;
 	public GameObject sendMessageTarget;
 	public string SendMessageOnScrollMethodName = "";
-	public event System.Action<tk2dUIScrollbar> OnScroll;
 	private float percent;
 
-	// Setting the value fills the highlight bar, then tells OnScroll and the message target.
+	// Setting the value fills the highlight bar, then tells the message target.
 	public float Value
 	{
 		get { return percent; }
@@ -55,8 +54,6 @@ public class tk2dUIScrollbar : MonoBehaviour
 			tk2dClippedSprite bar = highlightProgressBar != null ? highlightProgressBar.GetComponent<tk2dClippedSprite>() : null;
 			if (bar != null)
 				bar.ClipRect = new Rect(0, 0, percent, 1);
-			if (OnScroll != null)
-				OnScroll(this);
 			if (sendMessageTarget != null && SendMessageOnScrollMethodName.Length > 0)
 				sendMessageTarget.SendMessage(SendMessageOnScrollMethodName, this);
 		}
@@ -66,7 +63,7 @@ public class tk2dUIScrollbar : MonoBehaviour
 [AddComponentMenu("2D Toolkit/UI/tk2dUIScrollableArea")]
 public class tk2dUIScrollableArea : MonoBehaviour
 {
-	public enum Axes { XAxis, YAxis }
+	public enum Axes { YAxis }
 
 	public GameObject contentContainer;
 	public Axes scrollAxes = Axes.YAxis;
@@ -103,14 +100,11 @@ public class tk2dUILayout : MonoBehaviour
 [System.Serializable]
 public class tk2dUILayoutItem
 {
-	public bool fixedSize;
 	public tk2dUILayout layout;
 
 	public static tk2dUILayoutItem FixedSizeLayoutItem()
 	{
-		tk2dUILayoutItem item = new tk2dUILayoutItem();
-		item.fixedSize = true;
-		return item;
+		return new tk2dUILayoutItem();
 	}
 }
 

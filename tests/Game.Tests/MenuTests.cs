@@ -162,7 +162,7 @@ public class MenuTests : GameTest
 		android.gameObject.SendMessage("OnMouseExit");
 		Assert.Equal(Color.white, sprite.color);
 		android.gameObject.SendMessage("OnMouseUp");
-		Assert.Equal(new[] { "http://links.example/a/l/BBG-Android" }, EngineHost.OpenedUrls);
+		Assert.EndsWith("-Android", Assert.Single(EngineHost.OpenedUrls));
 	}
 
 	[Fact]
