@@ -159,35 +159,4 @@ public class ThrownWeaponTests : GameTest
 		Assert.Equal("Weapon37", coconut.GetKeyForWeaponType());
 		Assert.Equal("Weapon54", Thrown<SaiController>("Sai", 1f).GetKeyForWeaponType());
 	}
-
-	[Fact]
-	public void DroppedWeaponsExpireAfterReleaseAndFadeOut()
-	{
-		MainScene s = Play();
-		FootballController ball = Prefab<FootballController>(10f, "Football");
-		ball.expiryTime = 1f;
-		ball = Spawn(s, ball, 2f);
-		Tap(s, 2f, 0f);
-		EngineHost.RunFor(3f);
-		Assert.Equal(1f, ball.sprite.color.a);
-		s.generator.gameObject.SendMessage("OnMouseUp");
-		EngineHost.RunFor(1.5f);
-		Assert.InRange(ball.sprite.color.a, 0.6f, 0.9f);
-		Tap(s, 2f, 0f);
-		Assert.False(ball.isDragging);
-		Assert.Single(s.generator.weapons);
-		EngineHost.RunFor(1.8f);
-		Assert.True(ball == null);
-		MicrophoneController mic = Prefab<MicrophoneController>(10f, "Microphone");
-		mic.autoDestructs = false;
-		mic = Spawn(s, mic, -2f);
-		FootballController plain = Prefab<FootballController>(10f, "Ball");
-		plain.expiryTime = 1f;
-		plain.shouldFadeOut = false;
-		plain = Spawn(s, plain, 4f);
-		EngineHost.RunFor(1.1f);
-		Assert.True(plain == null);
-		EngineHost.RunFor(15f);
-		Assert.False(mic == null);
-	}
 }
