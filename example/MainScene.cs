@@ -47,6 +47,9 @@ public class MainScene
 		g.AddComponent<Collider2D>().size = new Vector2(20f, 14f);
 		generator = g.AddComponent<WeaponGenerator>();
 
+		// Before the HUD, so the login box's Start hides the banner that AdvertHandler's Start shows.
+		advertHandler = Root("AdvertHandler", 0f, 0f).AddComponent<AdvertHandler>();
+
 		GameObject h = Root("HUD", 0f, 0f);
 		h.AddComponent<AudioSource>();
 		hud = h.AddComponent<MainHUDHandler>();
@@ -118,7 +121,6 @@ public class MainScene
 		slowMotion.hud = hud;
 		slowMotion.weaponGenerator = generator;
 		iapOverride = Root("IAPOverride", 0f, 0f).AddComponent<IAPOverrideController>();
-		advertHandler = Root("AdvertHandler", 0f, 0f).AddComponent<AdvertHandler>();
 		advertHandler.hud = hud;
 
 		foreach (GameObject root in roots) root.SetActive(true);

@@ -81,6 +81,7 @@ public class AdvertHandler : Singleton<AdvertHandler>
 	public void VideoInterstitialHasNoFill()
 	{
         AVMsgBox.Show("Video", "There are no videos to show. Please try again later.");
+        askedToShowVideo = false;
 	}
 
 	public void VideoInterstitialWillDismiss()

@@ -52,8 +52,9 @@ public class CurrencyController : Singleton<CurrencyController>
 			
 			_coins = value;
 			
-			// "#,#" renders zero as an empty string, so zero is written directly.
-			if (coins == 0)
+			// "#,#" renders a balance that rounds to zero as an empty string, so "0" is written
+			// directly.
+			if (coins < 0.5f)
 			{
 				coinLabel.text = "0";
 			}

@@ -310,6 +310,11 @@ public class MainHUDHandler : MonoBehaviour
             return;
         }
 
+		// Pushes the menu being left, skipping it if it is already on top, before the portal
+		// below changes the current selection.
+		if (sceneStack.Count == 0 || sceneStack.Peek() != currentSelection)
+			sceneStack.Push(currentSelection);
+
 		// The portal anchor is not in the VersionedMenu enumeration, so it is turned on here and
 		// not hidden by the loop below.
 		if (selection == MenuSelection.PlatformPortal)
@@ -322,10 +327,6 @@ public class MainHUDHandler : MonoBehaviour
             DidClickHideMenu();
             return;
         }
-
-		// Pushes the menu being left, skipping it if it is already on top.
-		if (sceneStack.Count == 0 || sceneStack.Peek() != currentSelection)
-			sceneStack.Push(currentSelection);
 
 		PrintSceneStack ();
         currentSelection = selection;

@@ -45,7 +45,7 @@ public class TimeLockedWeaponController : MonoBehaviour {
 		availableTime = date.AddDays(daysToDelay);
 		
 		if (sendsNotification){
-			if (availableTime > DateTime.Now) {
+			if (availableTime > DateTime.UtcNow) {
 				sendsNotification = false;
 				weaponNotification = NotificationController.Instance.ScheduleNotification("Get your weapon", "A time locked weapon has become available", availableTime);
 			}
@@ -65,7 +65,7 @@ public class TimeLockedWeaponController : MonoBehaviour {
 			}
 			button.buttonIsEnabled = true;
 		
-			if (sendsNotification) {
+			if (weaponNotification != null) {
 				NotificationController.Instance.CancelNotification(weaponNotification);
 			}
 			Destroy(this.gameObject);

@@ -23,6 +23,10 @@ public class TutorialController : MonoBehaviour
 
 	private void Update()
 	{
+		// A finished tutorial leaves the menus alone in the frame before its destroy is carried out.
+		if (AVPrefs.HasKey("TutorialCompleted"))
+			return;
+
 		// Menus stay locked until coins exceed 50, and then the shop arrow replaces the shoot hint
 		// once.
 		if (Singleton<CurrencyController>.Instance.coins > 50f)

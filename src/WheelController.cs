@@ -141,8 +141,8 @@ public class WheelController : MonoBehaviour {
 					isSlowSpinning = false;
 					if (reachedSpinThreshold && (!failToSpin)) {
 						// Maps the resting z angle back to an index into prizes, in 20-degree
-						// steps.
-						var index = 17 - (int)((transform.localEulerAngles.z - 10) / 20);
+						// steps; index 0 spans 350–10 degrees.
+						var index = (18 - (int)((transform.localEulerAngles.z + 10) / 20)) % 18;
 						var prize = prizes[index];
 						if (prize.type == SpinPrize.PrizeType.Weapon) {
 							var weaponKey = prize.weaponPrize.GetComponent<WeaponController>().GetKeyForWeaponType();

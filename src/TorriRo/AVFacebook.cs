@@ -574,6 +574,9 @@ namespace TorriRo
 				Debug.Log(data[i]);
 			}
 			
+			// Record last invite time
+			AVPrefs.SetString(prefkey_LastInviteTime, DateTime.Now.Date.ToString());
+			
 			SendOnInvitedFriends(ids);
 		}
 		

@@ -57,7 +57,7 @@ public class NotificationController : Singleton<NotificationController>
 
 	public void CancelNotification(Notification body)
 	{
-		PluginInstance.CancelAllLocalNotifications();
+		PluginInstance.CancelNotification(body);
 	}
 
 	public void CancelAllLocalNotifications()

@@ -20,6 +20,8 @@ public class CurrencyTests : GameTest
 		Assert.Equal("1 000", s.gemsLabel.text);
 		Assert.Equal("1234567", s.statistics.GetStatValue(Statistic.CoinsEarned));
 		Assert.Equal("1500", s.statistics.GetStatValue(Statistic.GemsEarned));
+		s.currency.AddCoins(0.4f);
+		Assert.Equal("0", s.coinLabel.text);
 	}
 
 	[Fact]

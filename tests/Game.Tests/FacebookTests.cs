@@ -227,8 +227,10 @@ public class FacebookTests : GameTest
 		fb.OnInvitedFriends += ids => invited = ids;
 		fb.OnPostSuccess += () => posts++;
 		fb.OnReceivedFriendInfo += u => scoreReplies++;
+		Assert.False(fb.HasInvitedFriendsToday());
 		fb.InviteUsers(new List<AVFacebookUser> { new AVFacebookUser("a1", "Zed", 0), new AVFacebookUser("a2", "Carl", 0) }, "Title", "Message");
 		Assert.Equal(new[] { "a1", "a2" }, invited);
+		Assert.True(fb.HasInvitedFriendsToday());
 
 		Assert.False(fb.HasPostedToday());
 		fb.OpenPostDialog("Name", "Caption", "http://link");
@@ -237,9 +239,6 @@ public class FacebookTests : GameTest
 		Assert.True(fb.HasPostedToday());
 		AVPrefs.SetString("FBLastPostTime", DateTime.Now.Date.AddDays(-1).ToString());
 		Assert.False(fb.HasPostedToday());
-		Assert.False(fb.HasInvitedFriendsToday());
-		AVPrefs.SetString("FBLastInviteTime", DateTime.Now.Date.ToString());
-		Assert.True(fb.HasInvitedFriendsToday());
 
 		fb.PublishNewScore(30, true);
 		fb.PublishNewScore(10, true);

@@ -144,7 +144,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void PortalShowsPlatformButtonsThatOpenTheirStore()
+	public void PortalShowsPlatformButtonsThatOpenTheirStoreAndEscapeReturnsToPlay()
 	{
 		Start();
 		PlatformButton android = Add<PlatformButton>("Android", s.versionMenu.platformPortalAnchor, b =>
@@ -163,6 +163,9 @@ public class MenuTests : GameTest
 		Assert.Equal(Color.white, sprite.color);
 		android.gameObject.SendMessage("OnMouseUp");
 		Assert.EndsWith("-Android", Assert.Single(EngineHost.OpenedUrls));
+		Esc();
+		Assert.Equal(0f, HudY);
+		Assert.False(AVMsgBox.IsShowingDialog());
 	}
 
 	[Fact]

@@ -18,6 +18,12 @@ public class TimeLockTests : GameTest
 		AVPrefs.SetBool("HasShownFacebookLoginBox", true);
 		s = Play();
 		s.currency.AddCoins(100f);
+		AddLock("TimeLock", days, firstLaunchAgo);
+		EngineHost.RunFrame();
+	}
+
+	void AddLock(string key, int days, double firstLaunchAgo)
+	{
 		GameObject page = s.versionMenu.lockedWeaponsAnchor;
 		GameObject b = new GameObject("LockedWeapon");
 		b.SetActive(false);
@@ -36,14 +42,13 @@ public class TimeLockTests : GameTest
 		locker = l.AddComponent<TimeLockedWeaponController>();
 		locker.label = new GameObject("Countdown").AddComponent<tk2dTextMesh>();
 		locker.label.transform.parent = b.transform;
-		locker.key = "TimeLock";
+		locker.key = key;
 		locker.daysToDelay = days;
 		locker.sprites = new[] { sprite };
 		locker.button = button;
 		b.SetActive(true);
-		if (firstLaunchAgo > 0) AVPrefs.SetString("TimeLock", (Now - firstLaunchAgo).ToString(CultureInfo.InvariantCulture));
+		if (firstLaunchAgo > 0) AVPrefs.SetString(key, (Now - firstLaunchAgo).ToString(CultureInfo.InvariantCulture));
 		l.SetActive(true);
-		EngineHost.RunFrame();
 	}
 
 	void TapButton() { button.gameObject.SendMessage("OnMouseUp"); EngineHost.RunFrame(); }
@@ -85,9 +90,31 @@ public class TimeLockTests : GameTest
 		Assert.False(locker.label.enabled);
 		Assert.Equal(Color.white, sprite.color);
 		Assert.True(locker == null);
-		Assert.Single(AVAndroidInterface.Notifications.Scheduled);
+		Assert.Empty(AVAndroidInterface.Notifications.Scheduled);
 		TapButton();
 		Assert.Equal("90", s.coinLabel.text);
 		Assert.Same(s.gunPrefab, s.generator.currentWeapon);
+	}
+
+	// East of UTC, a lock an hour from its unlock still schedules; a second lock, open at launch, leaves that note alone.
+	[Fact]
+	public void EachLockCancelsOnlyTheNotificationItScheduled()
+	{
+		string zone = Environment.GetEnvironmentVariable("TZ");
+		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+		TimeZoneInfo.ClearCachedData();
+		try
+		{
+			Launch(1, 86400 - 3600);
+			AddLock("OpenLock", 1, 2 * 86400);
+			EngineHost.RunFrame();
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("TZ", zone);
+			TimeZoneInfo.ClearCachedData();
+		}
+		Assert.True(locker == null);
+		Assert.Single(AVAndroidInterface.Notifications.Scheduled);
 	}
 }

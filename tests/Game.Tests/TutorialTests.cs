@@ -68,6 +68,8 @@ public class TutorialTests : GameTest
 		Assert.Equal(-10f, MenuY);
 		Assert.True(AVPrefs.GetBool("TutorialCompleted"));
 		Assert.True(tutorial == null);
+		s.hud.DidClickToggleMenu();
+		Assert.Equal(0f, MenuY);
 	}
 
 	[Fact]
@@ -89,11 +91,13 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
-	public void AFinishedTutorialRemovesItself()
+	public void AFinishedTutorialRemovesItselfAndLeavesTheMenusOpen()
 	{
 		AVPrefs.SetBool("TutorialCompleted", true);
 		Start();
 		Assert.True(tutorial == null);
 		Assert.Empty(s.generator.weapons);
+		s.hud.DidClickToggleMenu();
+		Assert.Equal(0f, MenuY);
 	}
 }

@@ -154,6 +154,19 @@ public class WheelTests : GameTest
 	}
 
 	[Fact]
+	public void AWheelRestingJustPastZeroPaysTheFirstSegment()
+	{
+		AVPrefs.SetFloat("Spins", 1);
+		Build(1, 1);
+		Flick(-20f);
+		EngineHost.RunFor(7f);
+		Assert.Equal("10 Coins", wheel.prizeLabel.text);
+		wheel.ForceSpin();
+		EngineHost.RunFor(7f, 1f / 120f);
+		Assert.Equal("20", s.coinLabel.text);
+	}
+
+	[Fact]
 	public void WithoutSpinsTheWheelIsGreyUntilAWatchedVideoGivesOne()
 	{
 		SetNextFreeSpin(DateTime.Now.AddHours(1));
@@ -244,6 +257,7 @@ public class WheelTests : GameTest
 	{
 		s = Play();
 		Assert.True(s.fbLogin.gameObject.activeSelf);
+		Assert.False(AVAdMobManager.BannerShown);
 		s.fbLogin.Hide();
 		Assert.True(AVAdMobManager.BannerShown);
 		s.hud.DidClickToggleMenu();
@@ -265,10 +279,12 @@ public class WheelTests : GameTest
 	}
 
 	[Fact]
-	public void AnInterstitialComesTwoSecondsAfterADeathOnceRated()
+	public void AnInterstitialComesTwoSecondsAfterADeathOnceRatedWithoutAnEarlierVideoMessage()
 	{
 		AVPrefs.SetBool("UserHasRated", true);
 		s = Play();
+		s.hud.DidClickFreeSpins();
+		AVMsgBox.Answer(AVMsgBoxResponse.OK);
 		InterstitialProbe probe = s.advertHandler.gameObject.AddComponent<InterstitialProbe>();
 		s.generator.baddie.Hit(s.generator.baddie.body, Vector2.zero, 200f, null, null);
 		float died = Time.time;
