@@ -16,9 +16,10 @@ public class AutoDestruct : MonoBehaviour {
 		currentTime += Time.deltaTime;
 		if (currentTime >= timeToDeath) {
 			// Objects with a WeaponController fade out over 2 s instead of being destroyed at
-			// once.
+			// once. The fade is started once: turning this script off stops Update, not the fade.
 			if(weaponController!=null){
 				StartCoroutine(weaponController.FadeOut(2));
+				enabled = false;
 			}else{
 				Destroy(gameObject);
 			}

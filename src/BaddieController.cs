@@ -678,8 +678,10 @@ public class BaddieController : MonoBehaviour
 						if (other.relativeVelocity.magnitude > 5) 
 						{
 								// Speed 10 with mass 1 gives 3 damage; any result above damageCap
-								// is cut to it.
-								float damage = Mathf.Min(other.relativeVelocity.magnitude * other.rigidbody.mass * 0.3f, damageCap);
+								// is cut to it. Against a collider with no body, such as the
+								// floor, the part's own mass counts.
+								float mass = other.rigidbody != null ? other.rigidbody.mass : bodypart.rigidbody2D.mass;
+								float damage = Mathf.Min(other.relativeVelocity.magnitude * mass * 0.3f, damageCap);
 								WeaponController weapon = null;
 								if (other.gameObject)
 								{

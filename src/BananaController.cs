@@ -54,7 +54,7 @@ public class BananaController : MonoBehaviour {
 			// A temporary BananaBomb weapon lets the hit be counted under that type; this local
 			// gameObject is destroyed right after.
 			var weapon = gameObject.AddComponent<BananaBombController>() as WeaponController;
-			baddie.Hit(target, delta * point, weaponDamage, null, weapon  );
+			baddie.Hit(target, delta * point.normalized, weaponDamage, null, weapon  );
 			GameObject.Destroy(gameObject);
 			
 		}

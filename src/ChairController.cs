@@ -94,10 +94,9 @@ public class ChairController : FlippingWeaponController
 			}
 			numberOfAttacks = 0;
 		}
-		// canAttack is cleared only after this zero wait, so it stays true for the rest of the
-		// current frame.
-		yield return new WaitForSeconds(0f);
+		// canAttack is cleared at once, so other contacts in the same frame are not counted.
 		canAttack = false;
+		yield return new WaitForSeconds(0f);
 		yield return new WaitForSeconds(0.6f);
 		canAttack = true;
 	}
@@ -113,6 +112,7 @@ public class ChairController : FlippingWeaponController
 			Vector3 relativePosition = transform.position - target.transform.position;
 			Vector3 newScale = transform.localScale;
 			newScale.x = originalLocalScaleX * (relativePosition.x < 0f ? -1 : 1);
+			transform.localScale = newScale;
 
 			JointAngleLimits2D limits = new JointAngleLimits2D();
 			

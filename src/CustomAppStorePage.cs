@@ -7,10 +7,13 @@ using UnityEngine;
 public class CustomAppStorePage : Singleton<CustomAppStorePage>
 {
 	private bool adNeedsShowing;
+	private bool isStoreShowing;
 
 	public void Update()
 	{
-		if (Input.GetKeyDown(KeyCode.Escape))
+		// The back key closes a shown store page. With none shown it is left to the menus and
+		// their quit dialog, and the game's time scale and banner are left alone.
+		if (Input.GetKeyDown(KeyCode.Escape) && isStoreShowing)
 		{
 			if (gameObject.activeInHierarchy)
 			{
@@ -26,6 +29,7 @@ public class CustomAppStorePage : Singleton<CustomAppStorePage>
 	public void ShowMoreGamesAppStore()
 	{
 		Time.timeScale = 0f;
+		isStoreShowing = true;
 
 		// Remembers whether a banner was up so HideStore only brings it back if it was hidden
 		// here.
@@ -48,6 +52,7 @@ public class CustomAppStorePage : Singleton<CustomAppStorePage>
 	public void ShowQuitAppStore()
 	{
 		Time.timeScale = 0f;
+		isStoreShowing = true;
 
 		adNeedsShowing = AVAdMobManager.Instance.IsAdvertShowing();
 
@@ -68,6 +73,7 @@ public class CustomAppStorePage : Singleton<CustomAppStorePage>
 	public void HideStore()
 	{
 		Time.timeScale = 1f;
+		isStoreShowing = false;
 
 		if (adNeedsShowing)
 		{

@@ -70,7 +70,7 @@ public class ExplosiveWeaponController : WeaponController
 		{
 			if (t == target)
 			{
-				baddie.Hit(target, currentPower * vector2, weaponDamage, null, this);
+				baddie.Hit(target, currentPower * vector2.normalized, weaponDamage, null, this);
 			}
 			else
 			{

@@ -181,14 +181,17 @@ public class FacebookFriendCellController : MonoBehaviour
 		UpdateUserInfo(null);
 	}
 	
+	// The handlers stay subscribed, so an answer that does not name this friend is ignored.
 	void PokeWasSent(List<string> friends)
 	{
-		HandleInvite(true);
+		if (friends.Contains(facebookUser.ID))
+			HandleInvite(true);
 	}
 	
 	void InviteWasSent(List<string> friends)
 	{
-		HandleInvite(false);
+		if (friends.Contains(facebookUser.ID))
+			HandleInvite(false);
 	}
 	
 	/// <summary>

@@ -82,7 +82,7 @@ public class FacebookGiftCellController : MonoBehaviour
 	{
 		// In edit mode, material would create a material instance, so sharedMaterial is set
 		// instead. Labels and sprites are refreshed only in play mode.
-		if (Application.isEditor)
+		if (!Application.isPlaying)
 		{
 			face.sharedMaterial.mainTexture = defaultFace;
 		}

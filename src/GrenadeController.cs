@@ -58,7 +58,7 @@ public class GrenadeController : MonoBehaviour
 			// then destroyed.
 			GameObject weaponObject = new GameObject();
 			WeaponController weaponController = weaponObject.AddComponent<ClusterBombController>();
-			baddie.Hit(target, currentPower * vector2, weaponDamage, null, weaponController);
+			baddie.Hit(target, currentPower * vector2.normalized, weaponDamage, null, weaponController);
 			Destroy(weaponObject);
 		}
 		Instantiate(bombExplosion, transform.position, transform.rotation);

@@ -29,7 +29,7 @@ public class LadderController : WeaponController
 	{
 		base.Update();
 		
-	    if (isDestroyed)
+	    if (isDestroyed && !willDestroy)
 	    {
             StartCoroutine(FadeOut(1));
 	    }
@@ -101,9 +101,9 @@ public class LadderController : WeaponController
 			}
 			numberOfAttacks = 0;
 		}
-        // canAttack falls only after this one-frame wait, then stays false for 0.6 s.
-        yield return new WaitForSeconds(0);
+        // canAttack falls at once, with the hit it guards, then stays false for 0.6 s.
         canAttack = false;
+        yield return new WaitForSeconds(0);
         yield return new WaitForSeconds(0.6f);
         canAttack = true;
     }

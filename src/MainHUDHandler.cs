@@ -142,8 +142,8 @@ public class MainHUDHandler : MonoBehaviour
 				AVMsgBox.Show("Quit", "Are you sure you'd like to quit?", AVMsgBoxType.YES_NO, delegate(AVMsgBoxResponse response) {
 					if (response == AVMsgBoxResponse.YES)
 					{
-						Application.Quit();
 						PlayRandomSoundFromSet(this.exitSounds);
+						Application.Quit();
 					}
 				}, "Yes", "No", "Ok");
 			}

@@ -114,9 +114,9 @@ public class RiotShieldController : FlippingWeaponController
 			}
 			numberOfAttacks = 0;
 		}
-        // canAttack falls only after this one-frame wait, then stays false for 0.6 s.
-        yield return new WaitForSeconds(0);
+        // canAttack falls at once, with the hit it guards, then stays false for 0.6 s.
         canAttack = false;
+        yield return new WaitForSeconds(0);
         yield return new WaitForSeconds(.6f);
         canAttack = true;
     }

@@ -22,6 +22,7 @@ public class StretchBounds : MonoBehaviour {
 		float scaleW = camWidth / boxWidth;
 		float scaleH = camHeight / boxHeight;
 		
-		transform.localScale = new Vector3(scaleW, scaleH, 1.0f);
+		// An axis that is not enabled keeps its own scale.
+		transform.localScale = new Vector3(enableXAxis ? scaleW : transform.localScale.x, enableYAxis ? scaleH : transform.localScale.y, 1.0f);
 	}
 }

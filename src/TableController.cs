@@ -46,8 +46,9 @@ public class TableController : WeaponController {
 			return;
 		}
 
-		// Only impacts from a body faster than 2.5 units per second count as attacks.
-		if(other.rigidbody.velocity.magnitude > 2.5)
+		// Only impacts from a body faster than 2.5 units per second count as attacks; a wall or
+		// floor has no body and never counts.
+		if(other.rigidbody != null && other.rigidbody.velocity.magnitude > 2.5)
 		{
 			AudioSource.PlayClipAtPoint(soundOnHit, Vector3.zero);
 			StartCoroutine(DelayAttack());
@@ -82,10 +83,10 @@ public class TableController : WeaponController {
 				yield break;
 			}
 		}
-		yield return new WaitForSeconds(0);
-		// After one frame attacks are blocked for 0.6 seconds so a single impact is not counted
-		// several times.
+		// Attacks are blocked at once for 0.6 seconds so a single impact is not counted several
+		// times.
 		canAttack = false;
+		yield return new WaitForSeconds(0);
 		yield return new WaitForSeconds(0.6f);
 		canAttack = true;
 	}

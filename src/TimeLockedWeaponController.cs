@@ -40,7 +40,7 @@ public class TimeLockedWeaponController : MonoBehaviour {
 			AVPrefs.Save();
 		}
 		
-		var date = new DateTime().AddSeconds(seconds);
+		var date = new DateTime(0, DateTimeKind.Utc).AddSeconds(seconds);
 		
 		availableTime = date.AddDays(daysToDelay);
 		

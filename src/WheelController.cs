@@ -111,6 +111,10 @@ public class WheelController : MonoBehaviour {
 				// Each segment spans 20 degrees.
 				randomAngle = -(number * 20);
 			}
+			else {
+				// With no spins the wheel still turns, as a coast that awards nothing.
+				isSlowSpinning = true;
+			}
 			transform.localEulerAngles = new Vector3(0, 0, randomAngle + (direction == SpinDirection.Clockwise ? - 6 :  6));
 			
 			// Decelerating at 120 per second from 720 takes 6 s and covers 720 × 6 / 2 = 2160

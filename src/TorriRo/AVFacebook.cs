@@ -459,15 +459,15 @@ namespace TorriRo
 		void UpdateFriendData(string name, string userID, int score)
 		{
 			if(userID != null && userID != string.Empty){
+				// When this entry is the player, the player's own profile takes the received
+				// score.
+				if(userID == FB.UserId)
+				{
+					GetCurrentUser().Score = score;
+					GetCurrentUser().UserName = name;
+				}
 				for(int i = 0; i < m_FriendList.Count; i++)
 				{
-					// When this entry is the player, the player's own profile takes the received
-					// score.
-					if(userID == FB.UserId)
-					{
-						GetCurrentUser().Score = score;
-						GetCurrentUser().UserName = name;
-					}
 					// A repeated ID never adds a second entry; it only raises the stored score if
 					// the new one is higher.
 					if(m_FriendList[i].ID.CompareTo(userID) == 0){
@@ -537,7 +537,8 @@ namespace TorriRo
 
 		public void InviteAllUsers(string title, string message)
 		{
-			string[] _invites = new string[m_InviteList.Count];
+			// GetInvitableFriends makes the list when none has come yet.
+			string[] _invites = new string[GetInvitableFriends().Count];
 			
 			for(int i = 0; i < m_InviteList.Count;i++)
 				_invites[i] = m_InviteList[i].ID;
@@ -574,8 +575,13 @@ namespace TorriRo
 				Debug.Log(data[i]);
 			}
 			
-			// Record last invite time
-			AVPrefs.SetString(prefkey_LastInviteTime, DateTime.Now.Date.ToString());
+			// Only a dialog that was sent to someone is an invite: record last invite time and
+			// report the success
+			if(ids.Count > 0)
+			{
+				AVPrefs.SetString(prefkey_LastInviteTime, DateTime.Now.Date.ToString());
+				SendOnInviteSuccessEvent();
+			}
 			
 			SendOnInvitedFriends(ids);
 		}
@@ -585,6 +591,9 @@ namespace TorriRo
 			if(IsLoggedIn() && !m_RequestingInvitableFriends){
 				m_RequestingInvitableFriends = true;
 				FB.API("me/invitable_friends", Facebook.HttpMethod.GET, (FBResult result) => {
+					
+					// Cleared first, as for scores, so an error does not block later requests.
+					m_RequestingInvitableFriends = false;
 					
 					if(result.Error != null && result.Error != string.Empty){
 						Debug.LogError("Facebook Request Invitable Friends Error: " + result.Error + " TEXT: " + result.Text);
@@ -679,9 +688,18 @@ namespace TorriRo
 			
 			yield return www;
 			
+			// A failed download is marked, so CheckForInvitePictureToDownload skips it.
+			if(!string.IsNullOrEmpty(www.error))
+			{
+				invite.DownloadFailed = true;
+				www.Dispose();
+				yield break;
+			}
+			
 			// The picture is stored before the callback runs, so a handler can also read it from
 			// invite.ProfilePicture.
 			invite.ProfilePicture = www.texture;
+			www.Dispose();
 			
 			if(invite.OnProfilePictureDownloaded != null)
 				invite.OnProfilePictureDownloaded(invite.ProfilePicture);

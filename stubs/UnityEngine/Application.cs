@@ -7,6 +7,7 @@ namespace UnityEngine
 	{
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); }
 		public static void Quit() { EngineHost.QuitRequested = true; }
 	}
@@ -23,5 +24,7 @@ namespace UnityEngine
 	{
 		public WWW(string url) { texture = new Texture2D(8, 8); }
 		public Texture2D texture { get; private set; }
+		public string error { get { return null; } }
+		public void Dispose() { }
 	}
 }

@@ -231,6 +231,9 @@ public class BaddieTests : GameTest
 		Thread.Sleep(150);
 		Bump(b.body, 6f, 1f, Drop(s, 3f).gameObject);
 		Assert.Equal(82f, b.health, 3);
+		Thread.Sleep(150);
+		b.body.SendMessage("OnCollisionEnter2D", new Collision2D { gameObject = new GameObject("Floor"), relativeVelocity = new Vector2(0f, -10f) });
+		Assert.Equal(82f - 3f * b.body.rigidbody2D.mass, b.health, 3);
 	}
 
 	[Fact]

@@ -60,7 +60,7 @@ public class ExplosiveTests : GameTest
 		MainScene s = Play();
 		Rigidbody2D body = s.generator.baddie.body.rigidbody2D;
 		float[] push = new float[3];
-		float[] at = { 1f, -2.5f, 3.5f };
+		float[] at = { 0.5f, -1.5f, 3.5f };
 		for (int i = 0; i < 3; i++)
 		{
 			IEDController ied = Spawn(s, Ied(), at[i]);
@@ -243,6 +243,20 @@ public class ExplosiveTests : GameTest
 		b.gameObject.SendMessage("OnAnimationEvent");
 		EngineHost.RunFor(2.6f);
 		Assert.Equal(85f, Health(s));
+	}
+
+	[Fact]
+	public void ASodaLeftAloneExpiresWithASingleFade()
+	{
+		MainScene s = Play();
+		SodaAndMentosController m = Prefab<SodaAndMentosController>(2f, "Soda");
+		m.anim = m.gameObject.AddComponent<tk2dSpriteAnimator>();
+		m.forcePosition = Child(m, "Nozzle");
+		m.spray = Child(m, "Spray").AddComponent<Collider2D>();
+		m.expiryTime = 1f;
+		m = Spawn(s, m, 2f);
+		string log = Logged(() => EngineHost.RunFor(1.5f));
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "Soda will fade out"));
 	}
 
 	[Fact]

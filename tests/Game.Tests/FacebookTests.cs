@@ -145,6 +145,7 @@ public class FacebookTests : GameTest
 		cells[0].gameObject.SendMessage("DidClickPoke");
 		EngineHost.RunFrame();
 		Assert.Equal("Last Invited: Just Now", cells[0].dateLabel.text);
+		Assert.False(cells[1].shouldInvite);
 		f.gameObject.SendMessage("DidClickShareOnFacebook");
 		EngineHost.RunFrame();
 		Assert.True(AVFacebook.Instance.HasPostedToday());
@@ -172,7 +173,7 @@ public class FacebookTests : GameTest
 	public void ScoresAndInvitableFriendsAreParsedMergedAndSorted()
 	{
 		FB.PlayerId = "10";
-		FB.Responses[FB.AppId + "/scores"] = Data(Score("2", "Bob", 50), Score("10", "Me", 20), Score("3", "Ann", 70), Score("2", "Bob", 80), Score("", "Nobody", 99));
+		FB.Responses[FB.AppId + "/scores"] = Data(Score("10", "Me", 20), Score("2", "Bob", 50), Score("3", "Ann", 70), Score("2", "Bob", 80), Score("", "Nobody", 99));
 		FB.Responses["me/invitable_friends"] = Data(Friend("a1", "Zed"), Friend("a2", "Carl"), Friend("a1", "Zed Two"), Friend("", "Nobody"));
 		AVFacebook fb = AVFacebook.Instance;
 		AVFacebookUser[] friends = null, invitable = null;
@@ -188,6 +189,9 @@ public class FacebookTests : GameTest
 		EngineHost.RunFrames(2);
 		Assert.NotNull(picture);
 		Assert.Same(picture, fb.GetInvitableFriends()[0].ProfilePicture);
+		FB.Responses["me/invitable_friends"] = Data(Friend("a3", "Amy"));
+		fb.RequestInvitableFriends();
+		Assert.Equal(3, invitable.Length);
 
 		fb.LogOut();
 		fb.RequestNewFriendScores();
@@ -223,14 +227,19 @@ public class FacebookTests : GameTest
 		AVFacebook fb = AVFacebook.Instance;
 		fb.Login();
 		List<string> invited = null;
-		int posts = 0, scoreReplies = 0;
+		int posts = 0, scoreReplies = 0, invites = 0;
 		fb.OnInvitedFriends += ids => invited = ids;
+		fb.OnInviteSuccess += () => invites++;
 		fb.OnPostSuccess += () => posts++;
 		fb.OnReceivedFriendInfo += u => scoreReplies++;
 		Assert.False(fb.HasInvitedFriendsToday());
 		fb.InviteUsers(new List<AVFacebookUser> { new AVFacebookUser("a1", "Zed", 0), new AVFacebookUser("a2", "Carl", 0) }, "Title", "Message");
 		Assert.Equal(new[] { "a1", "a2" }, invited);
 		Assert.True(fb.HasInvitedFriendsToday());
+		Assert.Equal(1, invites);
+		fb.InviteAllUsers("Title", "Message");
+		Assert.Empty(invited);
+		Assert.Equal(1, invites);
 
 		Assert.False(fb.HasPostedToday());
 		fb.OpenPostDialog("Name", "Caption", "http://link");

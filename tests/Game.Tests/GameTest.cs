@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -22,6 +24,17 @@ public abstract class GameTest
 		AVAdMobManager.BannerShown = false;
 		AVRateMe.ShownCount = 0;
 		GoogleAnalyticsAndroid.Events.Clear();
+	}
+
+	// What the scripts log while the action runs.
+	protected static string Logged(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return log.ToString();
 	}
 
 	/// <summary>

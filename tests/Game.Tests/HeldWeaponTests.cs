@@ -122,6 +122,7 @@ public class HeldWeaponTests : GameTest
 		{
 			WeaponController w = Spawn(s, prefab, x += 2f, 3f, runFrame: true);
 			Hold(w);
+			Knock(w, new GameObject("Wall"), 10f);
 			tk2dSpriteAnimator breaks = w.GetComponent<tk2dSpriteAnimator>();
 			int hits = w is TableController ? 4 : 6;
 			for (int i = 0; i < hits; i++)

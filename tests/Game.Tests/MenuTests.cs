@@ -166,6 +166,12 @@ public class MenuTests : GameTest
 		Esc();
 		Assert.Equal(0f, HudY);
 		Assert.False(AVMsgBox.IsShowingDialog());
+
+		s.hud.DidClickToggleMenu();
+		Show(MenuSelection.Guns);
+		Show(MenuSelection.PlatformPortal);
+		Esc();
+		Assert.Equal(150f, Cam.y);
 	}
 
 	[Fact]
@@ -214,6 +220,9 @@ public class MenuTests : GameTest
 		s.hud.DidClickMoreGames();
 		store.gameObject.SendMessage("PageResponse", "closed");
 		Assert.False(AVAdMobManager.BannerShown);
+		s.slowMotion.ToggleSlowMotion(true);
+		Esc();
+		Assert.Equal(0.5f, Time.timeScale);
 	}
 
 	[Fact]

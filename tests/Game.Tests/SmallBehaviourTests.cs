@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -25,16 +24,6 @@ public class SmallBehaviourTests : GameTest
 		GameObject go = new GameObject(name);
 		go.transform.localPosition = new Vector3(x, y, 0f);
 		return go.AddComponent<T>();
-	}
-
-	static string Logged(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return log.ToString();
 	}
 
 	[Fact]

@@ -96,7 +96,7 @@ public class TimeLockTests : GameTest
 		Assert.Same(s.gunPrefab, s.generator.currentWeapon);
 	}
 
-	// East of UTC, a lock an hour from its unlock still schedules; a second lock, open at launch, leaves that note alone.
+	// East of UTC, a lock an hour from its unlock still schedules, for the unlock moment; a second lock, open at launch, leaves that note alone.
 	[Fact]
 	public void EachLockCancelsOnlyTheNotificationItScheduled()
 	{
@@ -108,6 +108,8 @@ public class TimeLockTests : GameTest
 			Launch(1, 86400 - 3600);
 			AddLock("OpenLock", 1, 2 * 86400);
 			EngineHost.RunFrame();
+			DateTime unlock = new DateTime().AddSeconds(double.Parse(AVPrefs.GetString("TimeLock"), CultureInfo.InvariantCulture)).AddDays(1);
+			Assert.Equal(unlock, AVAndroidInterface.Notifications.Scheduled[0].time.ToUniversalTime());
 		}
 		finally
 		{

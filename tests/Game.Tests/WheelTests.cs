@@ -177,6 +177,9 @@ public class WheelTests : GameTest
 		wheel.ForceSpin();
 		EngineHost.RunFor(2f);
 		Flick(40f);
+		float flicked = wheel.transform.localEulerAngles.z;
+		EngineHost.RunFrame();
+		Assert.NotEqual(flicked, wheel.transform.localEulerAngles.z);
 		EngineHost.RunFor(7f);
 		Assert.False(wheel.winPanel.activeSelf);
 		Assert.Equal("0", s.coinLabel.text);
